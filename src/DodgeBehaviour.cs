@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class DodgeBehaviour : MonoBehaviour
+{
+    //============================================================================================================//
+
+    public void DodgeStart()
+    {
+    }
+
+    public void DodgeEnd()
+    {
+        
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HideIfNotEditor: MonoBehaviour
+{
+    private void Awake()
+    {
+        gameObject.SetActive(false);
+    }
+}

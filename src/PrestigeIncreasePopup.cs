@@ -1,0 +1,4 @@
+/// <summary>
+/// No behaviour beyond the base popup.
+/// </summary>
+public class PrestigeIncreasePopup : Popup { }

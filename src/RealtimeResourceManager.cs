@@ -1,0 +1,358 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using Extensions.System;
+using UnityEngine.SceneManagement;
+
+#region
+
+using Extensions.Serialization.PlayerPrefsUtilities;
+using UnityEngine;
+
+using Extensions.UnityMonobehaviours.MonobehaviorSingleton;
+
+#endregion
+
+/// <summary>
+/// Keeps each RealtimeResource charging one unit per ChargeInterval, both while running and for
+/// time spent closed, and stores the state in PlayerPrefs.
+/// </summary>
+public class RealtimeResourceManager : MonoBehaviour
+{
+    #region Inspector
+
+    [SerializeField] private List<RealtimeResource> resourceList;
+    public IList<RealtimeResource> ResourceList
+    {
+        get
+        {
+            // Callers get a read-only list, but the resources in it can still be changed.
+            return resourceList.AsReadOnly();
+        }
+    }
+
+    [SerializeField] private bool useOnlyNetTime;
+    /// <summary>
+    /// Seconds between NTP requests in StartTicking. A network reply can then trigger a save.
+    /// </summary>
+    [SerializeField] private int savingInterval = 15;
+
+    private bool alive;
+    private long lastValidTimestamp;
+    private Socket socket;
+
+    #endregion
+
+    #region Constants
+
+    private const string SAVING_KEY = "RealtimeResourceManager";
+    private const string TIMESTAMP_KEY = SAVING_KEY + ".LastValidTimestamp";
+
+    #endregion
+
+    #region Unity Methods
+
+    private void Awake()
+    {
+        alive = true;
+
+        // Must come before AccountForTime, so offline charge is added to the saved values rather
+        // than to inspector defaults.
+        Load();
+
+        var localTimestamp = GetCurrentDate();
+
+        if (PlayerPrefs.HasKey(TIMESTAMP_KEY))
+        {
+            // This holds the saved timestamp, not a difference. An unparsable value falls back to
+            // now, which gives no elapsed time.
+            var timestampDifference = PlayerPrefs.GetString(TIMESTAMP_KEY).ToLong(localTimestamp);
+            // Example: saved 1000 and now 1600 give 600 seconds of offline charge.
+            var localToTimestampDifference = ((int)(localTimestamp - timestampDifference)).ClampToPositive();
+            AccountForTime(localToTimestampDifference);
+        }
+        else
+        {
+            // On first run, record a baseline so the next start can measure time away.
+            PlayerPrefs.SetString(TIMESTAMP_KEY, localTimestamp.ToString());
+        }
+
+        SceneManager.sceneLoaded += OnSceneLoaded;
+        StartCoroutine(StartTicking());
+    }
+
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        // Only resource values are written here. The timestamp stays at its last SaveAllData
+        // value, and PlayerPrefs.Save is not called.
+        SaveResourceData();
+    }
+
+    #endregion
+
+    public RealtimeResource GetResource(string resourceName)
+    {
+        return resourceList.Find(r => r.Name == resourceName);
+    }
+
+    public int GetCurrentValue(string resourceName)
+    {
+        var resource = resourceList.Find(r => r.Name == resourceName);
+        // -1 marks an unknown name.
+        return resource != null ? resource.CurrentValue : -1;
+    }
+
+    public int GetChargingTimeSeconds(string resourceName)
+    {
+        var resource = resourceList.Find(r => r.Name == resourceName);
+        return resource != null ? resource.SecondsToCharge : -1;
+    }
+
+    public string GetChargingTimeText(string resourceName)
+    {
+        var resource = resourceList.Find(r => r.Name == resourceName);
+        if (resource != null)
+        {
+            if (resource.IsCurrentlyChargable)
+            {
+                // Only the Minutes and Seconds parts are printed, so 125 seconds shows "2:05".
+                var timeValue = System.TimeSpan.FromSeconds(resource.SecondsToCharge);
+                return string.Format("{0:0}:{1:00}", timeValue.Minutes, timeValue.Seconds);
+            }
+
+            // A full or non-chargeable resource shows no countdown.
+            return string.Empty;
+        }
+
+        return string.Empty;
+    }
+
+    private void AccountForTime(int seconds)
+    {
+        // Offline credit is at least 1 second and at most one day (86400 s).
+        seconds = seconds.ClampTo(1, 86400);
+
+        foreach (var resource in resourceList)
+        {
+            // ChargeInterval must be nonzero. Example: 1000 s at a 300 s interval adds 3 units and
+            // leaves 100 s.
+            var incrementsAccountedFor = seconds / resource.ChargeInterval;
+            var unaccountedForSeconds = seconds % resource.ChargeInterval;
+
+            resource.CurrentValue += incrementsAccountedFor;
+            resource.CurrentValue = resource.CurrentValue.ClampTo(0, resource.ChargableMaximum);
+
+            // A resource that can still charge keeps the remainder. One that cannot restarts at
+            // the full interval.
+            resource.SecondsToCharge = resource.IsCurrentlyChargable ? unaccountedForSeconds : resource.ChargeInterval;
+        }
+    }
+
+    private long GetCurrentDate()
+    {
+        return DateTime.Now.ToUnixSeconds();
+    }
+
+    private void Load()
+    {
+        foreach (var resource in resourceList)
+        {
+            var key = SAVING_KEY + ".SecondsToCharge." + resource.Name;
+            if (PlayerPrefs.HasKey(key))
+            {
+                resource.SecondsToCharge = PlayerPrefs.GetInt(key, resource.ChargeInterval);
+            }
+
+            key = SAVING_KEY + ".CurrentValue." + resource.Name;
+            if (PlayerPrefs.HasKey(key))
+            {
+                resource.CurrentValue = PlayerPrefs.GetInt(key, resource.ChargableMaximum);
+            }
+        }
+    }
+
+    private void SaveAllData()
+    {
+        // Uses the device clock, even when called after an NTP reply.
+        lastValidTimestamp = GetCurrentDate();
+        PlayerPrefs.SetString(TIMESTAMP_KEY, lastValidTimestamp.ToString());
+
+        SaveResourceData();
+    }
+
+    private void SaveResourceData()
+    {
+        foreach (var resource in resourceList)
+        {
+            var key = SAVING_KEY + ".SecondsToCharge." + resource.Name;
+            PlayerPrefs.SetInt(key, resource.SecondsToCharge);
+
+            key = SAVING_KEY + ".CurrentValue." + resource.Name;
+            PlayerPrefs.SetInt(key, resource.CurrentValue);
+        }
+    }
+
+    #region NTP Methods
+
+    public void RequestNetTime()
+    {
+        try
+        {
+            var ntpData = new byte[48];
+            // First byte of an NTP client request: leap indicator 0, version 3, mode 3.
+            ntpData[0] = 0x1B;
+            // Only the first resolved address is tried.
+            var addresses = Dns.GetHostEntry("pool.ntp.org").AddressList;
+
+            socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            socket.Connect(new IPEndPoint(addresses[0], 123));
+            socket.ReceiveTimeout = 1000;
+
+            var sendingEventArgs = new SocketAsyncEventArgs();
+            sendingEventArgs.SetBuffer(ntpData, 0, ntpData.Length);
+            sendingEventArgs.Completed += OnSocketSendingCompleted;
+
+            socket.SendAsync(sendingEventArgs);
+        }
+        catch (Exception e)
+        {
+            if (socket != null)
+            {
+                socket.Close();
+            }
+
+            Debug.LogFormat("Could not get NTP time. {0}", e);
+
+            // Any DNS or socket failure reports local time, and local time never leads to a save.
+            OnTimeObtained(false, LocalTime());
+        }
+    }
+
+    private void OnSocketSendingCompleted(object sender, SocketAsyncEventArgs e)
+    {
+        e.Completed -= OnSocketSendingCompleted;
+
+        if (e.SocketError == SocketError.Success)
+        {
+            e.Completed += OnSocketReceivingCompleted;
+            // The same event args and buffer carry the reply, overwriting the request bytes.
+            socket.ReceiveAsync(e);
+        }
+        else
+        {
+            if (socket != null)
+            {
+                socket.Close();
+            }
+
+            Console.WriteLine("Socket Error: {0}", e.SocketError);
+            OnTimeObtained(false, LocalTime());
+        }
+    }
+
+    private void OnSocketReceivingCompleted(object sender, SocketAsyncEventArgs e)
+    {
+        e.Completed -= OnSocketReceivingCompleted;
+
+        if (e.SocketError == SocketError.Success)
+        {
+            var ntpData = e.Buffer;
+
+            // Bytes 40-47 hold the NTP transmit timestamp: 32-bit seconds since 1900 and a 32-bit
+            // binary fraction.
+            var intPart = (ulong)ntpData[40] << 24 | (ulong)ntpData[41] << 16 | (ulong)ntpData[42] << 8 | ntpData[43];
+            var fractPart = (ulong)ntpData[44] << 24 | (ulong)ntpData[45] << 16 | (ulong)ntpData[46] << 8 | ntpData[47];
+
+            socket.Close();
+
+            // The fraction becomes milliseconds: 0x80000000 adds 500 ms. The result is seconds
+            // since 1900 with millisecond precision.
+            var seconds = ((intPart * 1000ul) + ((fractPart * 1000ul) / 0x100000000ul)) * 0.001;
+
+            OnTimeObtained(true, seconds);
+        }
+        else
+        {
+            if (socket != null)
+            {
+                socket.Close();
+            }
+
+            Console.WriteLine("Socket Error: {0}", e.SocketError);
+            OnTimeObtained(false, LocalTime());
+        }
+    }
+
+    private double LocalTime()
+    {
+        // Uses the same 1900 UTC epoch as NTP, so both sources are comparable.
+        return DateTime.UtcNow.Subtract(new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+    }
+
+    #endregion
+
+    #region Callbacks
+
+    private void OnSceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
+    {
+        SaveAllData();
+        // Flush to disk on every scene change.
+        PlayerPrefs.Save();
+    }
+
+    private void OnTimeObtained(bool isNetTime, double timestamp)
+    {
+        // The timestamp argument is unused, because the save reads the device clock.
+        if (useOnlyNetTime && isNetTime)
+        {
+            SaveAllData();
+        }
+    }
+
+    #endregion
+
+    #region Coroutines
+
+    private IEnumerator StartTicking()
+    {
+        var secondsToSave = savingInterval;
+
+        while (alive)
+        {
+            // Realtime wait, so the countdown ignores Time.timeScale.
+            yield return new WaitForSecondsRealtime(1.0f);
+
+            // account for 1 second passed
+            foreach (var resource in resourceList)
+            {
+                // A non-chargeable resource keeps its countdown frozen.
+                if (resource.IsCurrentlyChargable)
+                {
+                    resource.SecondsToCharge--;
+                }
+
+                if (resource.SecondsToCharge <= 0)
+                {
+                    // time to add one charge...
+                    resource.CurrentValue++;
+
+                    // resets cooldown anyway because either it charged or it got filled already.
+                    resource.SecondsToCharge = resource.ChargeInterval;
+                }
+            }
+
+            secondsToSave--;
+            // No save happens here. Saving waits for OnTimeObtained to receive a network reply.
+            if (secondsToSave <= 0)
+            {
+                secondsToSave = savingInterval;
+                RequestNetTime();
+            }
+        }
+    }
+
+    #endregion
+}
