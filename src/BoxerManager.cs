@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Extensions.Tuple;
 using Extensions.System.Colections;
 
 using UnityEngine;
@@ -121,7 +120,7 @@ public class BoxerManager : MonoBehaviour {
     var result = new List<string>(boxerSet.Count);
 
     foreach (var b in boxerSet.Boxers) {
-      if (b.AndroidDefinitionPath.location == Location.StreamingAssets) {
+      if (b.AndroidDefinitionPath.location == ResourceLocation.AssetBundle) {
         result.Add(b.AndroidDefinitionPath.bundleUri);
       }
     }

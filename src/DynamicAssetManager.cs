@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using Extensions.System;
-using Extensions.System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

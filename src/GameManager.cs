@@ -3,13 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Extensions.System;
-using Extensions.System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Audio;
 using UnityEngine.UI;
 using UnityEngine.Analytics;
-using Extensions;
 
 /// <summary>
 /// Persistent singleton holding audio settings, energy refill, screen-change events and training

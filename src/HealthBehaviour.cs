@@ -86,7 +86,7 @@ public class HealthBehaviour : MonoBehaviour
         // second over a 0.02 s step adds 0.04.
         CurrentHealth += regenerationPerSecond * Time.fixedDeltaTime;
 
-        if(FightManager.fightType != FightManager.FightType.Tutorial)
+        if(FightManager.fightType != FightType.Tutorial)
         {
             if(character.IsPlayable)
             {

@@ -8,10 +8,8 @@ using UnityEngine.SceneManagement;
 
 #region
 
-using Extensions.Serialization.PlayerPrefsUtilities;
 using UnityEngine;
 
-using Extensions.UnityMonobehaviours.MonobehaviorSingleton;
 
 #endregion
 

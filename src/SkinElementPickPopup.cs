@@ -1,6 +1,7 @@
 using System;
 using TMPro;
 using UnityEngine;
+using Extensions.UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>

@@ -4,9 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
-using Extensions.Tuple;
 using Extensions.System.Colections;
-using Extensions.UnityMonobehaviours.MonobehaviorSingleton;
 
 /// <summary>
 /// Loads StageInfo assets for a StageSet through DynamicAssetManager and reports results by stage
@@ -72,7 +70,7 @@ public class StageManager : MonoBehaviour
         foreach (var stage in stageSet.Stages)
         {
             // Only Android paths pointing to a remote asset bundle are listed.
-            if (stage.AndroidDefinitionPath.location == ResourcePath.PathLocation.Remote_AssetBundle)
+            if (stage.AndroidDefinitionPath.location == ResourceLocation.AssetBundle)
             {
                 uris.Add(stage.AndroidDefinitionPath.bundleUri);
             }

@@ -1,5 +1,3 @@
-using Extensions.UnityMonobehaviours.MonobehaviorSingleton;
-using HappyRobots.HappyRobotCode;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

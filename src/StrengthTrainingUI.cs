@@ -1,6 +1,8 @@
 using System.Collections;
 using TMPro;
 using UnityEngine;
+using Extensions.System;
+using Extensions.UnityEngine;
 
 ///<summary>
 ///Manage user input in select strength training mode. 

@@ -1,6 +1,7 @@
 using System.Collections;
 using TMPro;
 using UnityEngine;
+using Extensions.UnityEngine;
 
 /// <summary>
 /// Info displayed at each hit in strength training.

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
-using Extensions.Tuple;
 
 /// <summary>
 /// Queries NTP and hands each result back through a coroutine. On any failure it falls back to

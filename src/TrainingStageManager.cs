@@ -4,8 +4,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using Extensions.System.Colections;
-using Extensions.Tuple;
-using Extensions.UnityMonobehaviours.MonobehaviorSingleton;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -71,7 +69,7 @@ public class TrainingStageManager : MonoBehaviour
         foreach (var stage in stageSet.Stages)
         {
             // Only remote asset bundle URIs from the Android path are returned.
-            if (stage.AndroidDefinitionPath.location == ResourcePath.PathLocation.Remote_AssetBundle)
+            if (stage.AndroidDefinitionPath.location == ResourceLocation.AssetBundle)
             {
                 uris.Add(stage.AndroidDefinitionPath.bundleUri);
             }

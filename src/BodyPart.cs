@@ -1,0 +1,6 @@
+public enum BodyPart
+{
+    Head,
+    HandLeft,
+    HandRight
+}

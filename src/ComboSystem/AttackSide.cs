@@ -1,0 +1,8 @@
+namespace ComboSystem
+{
+    public enum AttackSide
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,9 @@
+namespace ComboSystem
+{
+    public enum AttackType
+    {
+        Jab,
+        Hook,
+        Uppercut
+    }
+}

@@ -1,0 +1,9 @@
+namespace Extensions.UnityEngine
+{
+    public enum TransformAxis
+    {
+        X,
+        Y,
+        Z
+    }
+}

@@ -1,0 +1,8 @@
+public enum FightType
+{
+    Versus,
+    Story,
+    Survival,
+    Tutorial,
+    ITraining
+}

@@ -1,0 +1,5 @@
+public enum ResourceLocation
+{
+    Resources,
+    AssetBundle
+}

@@ -1,0 +1,7 @@
+public enum SkinElementType
+{
+    Gloves,
+    HairColor,
+    HairStyle,
+    Pants
+}

@@ -1,0 +1,6 @@
+public enum StengthTraining_Result
+{
+    Bad,
+    Good,
+    Perfect
+}

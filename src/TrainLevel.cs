@@ -1,0 +1,6 @@
+public enum TrainLevel
+{
+    Low,
+    Medium,
+    High
+}

@@ -1,0 +1,6 @@
+public enum TrainingType
+{
+    Strength,
+    Endurance,
+    Agility
+}

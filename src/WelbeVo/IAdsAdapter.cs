@@ -1,0 +1,9 @@
+namespace WelbeVo
+{
+	public interface IAdsAdapter
+	{
+		bool IsInitialized { get; }
+
+		void Initialize();
+	}
+}

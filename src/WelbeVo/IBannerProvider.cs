@@ -1,0 +1,11 @@
+namespace WelbeVo
+{
+	public interface IBannerProvider
+	{
+		bool IsBannerReady { get; }
+
+		void ShowBanner();
+
+		void HideBanner();
+	}
+}

@@ -1,0 +1,71 @@
+using UnityEngine;
+
+namespace WelbeVo
+{
+	/// <summary>
+	/// Entry to the game services. The first access builds one persistent services object (from the
+	/// Resources prefab "Managers/PriledexUnit" when there is one) holding the managers and their
+	/// adapters, and initializes each manager.
+	/// </summary>
+	public static class PriledexUnit
+	{
+		private static GameObject services;
+
+		public static AchievementsManager Achievements
+		{
+			get { return GetManager<AchievementsManager>(); }
+		}
+
+		public static LeaderboardsManager Leaderboards
+		{
+			get { return GetManager<LeaderboardsManager>(); }
+		}
+
+		public static AdsManager Ads
+		{
+			get { return GetManager<AdsManager>(); }
+		}
+
+		public static StorageManager Storage
+		{
+			get { return GetManager<StorageManager>(); }
+		}
+
+		private static T GetManager<T>() where T : Component
+		{
+			if (services == null)
+			{
+				CreateServices();
+			}
+			return services.GetComponent<T>();
+		}
+
+		private static void CreateServices()
+		{
+			var prefab = Resources.Load<GameObject>("Managers/PriledexUnit");
+			services = prefab != null ? Object.Instantiate(prefab) : new GameObject("PriledexUnit");
+			Object.DontDestroyOnLoad(services);
+
+			var achievements = AddIfMissing<AchievementsManager, GooglePlayAchievementsAdapter>();
+			achievements.Initialize();
+			achievements.SetCurrentAdapter<GooglePlayAchievementsAdapter>();
+
+			var leaderboards = AddIfMissing<LeaderboardsManager, GooglePlayLeaderboardsAdapter>();
+			leaderboards.Initialize();
+			leaderboards.SetCurrentAdapter<GooglePlayLeaderboardsAdapter>();
+
+			AddIfMissing<AdsManager, AdmobAdsAdapter>().Initialize();
+			AddIfMissing<StorageManager, GooglePlayStorageAdapter>().Initialize();
+		}
+
+		private static TManager AddIfMissing<TManager, TAdapter>() where TManager : Component where TAdapter : Component
+		{
+			if (services.GetComponent<TAdapter>() == null)
+			{
+				services.AddComponent<TAdapter>();
+			}
+			var manager = services.GetComponent<TManager>();
+			return manager != null ? manager : services.AddComponent<TManager>();
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace WelbeVo
+{
+	public enum StorageAdapterRequestResult
+	{
+		Success,
+		Cancelled,
+		Failure
+	}
+}

@@ -1,0 +1,30 @@
+// Stand-in for Unity Ads: no video is played; Show reports Advertisement.NextResult to the callback.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Failed, Skipped, Finished }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback { get; set; }
+        public string gamerSid { get; set; }
+    }
+
+    public static class Advertisement
+    {
+        // Not a Unity API: the result the next shows report (tests may set it).
+        public static ShowResult NextResult = ShowResult.Finished;
+
+        public static bool IsReady() { return true; }
+        public static bool IsReady(string placementId) { return true; }
+
+        public static void Show(string placementId) { Show(placementId, null); }
+
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            Debug.Log("Advertisement.Show(" + placementId + "): " + NextResult);
+            showOptions?.resultCallback?.Invoke(NextResult);
+        }
+    }
+}
