@@ -102,25 +102,38 @@ quit";
         public static object Call(string typeName, string method, params string[] args)
         {
             var component = Newest(typeName) ?? throw new ArgumentException("no live " + typeName);
-            var candidates = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .Where(m => m.Name == method && m.GetParameters().Length == args.Length).ToArray();
-            if (candidates.Length == 0) throw new ArgumentException(typeName + " has no public " + method + " taking " + args.Length);
-            var info = candidates[0];
-            var values = info.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
-            return info.Invoke(component, values);
+            foreach (var info in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (info.Name != method || info.IsGenericMethod || info.GetParameters().Length != args.Length) continue;
+                var values = info.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
+                if (values.Contains(Unparsed)) continue;
+                return info.Invoke(component, values);
+            }
+            throw new ArgumentException(typeName + " has no public " + method + " taking these " + args.Length + " arguments");
         }
+
+        static readonly object Unparsed = new object();
 
         static object Parse(string text, Type type)
         {
-            if (type == typeof(string)) return text;
-            if (type.IsEnum) return Enum.Parse(type, text, true);
-            return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            try
+            {
+                if (type == typeof(string)) return text;
+                if (type == typeof(Type)) return GameType(text) ?? Unparsed;
+                if (type.IsEnum) return Enum.Parse(type, text, true);
+                return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException)
+            {
+                return Unparsed;
+            }
         }
+
+        static Type GameType(string name) => typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == name);
 
         public static Component Newest(string typeName)
         {
-            var type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName)
-                ?? typeof(Button).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
+            var type = GameType(typeName) ?? typeof(Button).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
             if (type == null) return null;
             return UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().OrderBy(c => c.GetInstanceID()).LastOrDefault();
         }
@@ -152,7 +165,8 @@ quit";
             var facts = Facts(transform.gameObject);
             var mark = transform.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().Assembly == typeof(GameManager).Assembly);
             if (facts.Length > 0 || mark != null)
-                text.AppendLine(new string(' ', depth * 2) + transform.gameObject.name + (mark != null ? " [" + mark.GetType().Name + "]" : "") + facts);
+                text.AppendLine(new string(' ', depth * 2) + transform.gameObject.name + (mark != null ? " [" + mark.GetType().Name + "]" : "")
+                    + (mark is Popup popup && !popup.Shown ? " (closing)" : "") + facts);
             for (int i = 0; i < transform.childCount; i++) Describe(transform.GetChild(i), depth + 1, text);
         }
 

@@ -114,7 +114,7 @@ namespace Player
         /// <summary>Every concrete game type deriving from T.</summary>
         public static IEnumerable<Type> TypesOf<T>()
         {
-            return typeof(GameManager).Assembly.GetTypes().Where(t => typeof(T).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType);
+            return typeof(GameManager).Assembly.GetTypes().Where(t => typeof(T).IsAssignableFrom(t) && t != typeof(T) && !t.IsAbstract && !t.IsGenericType);
         }
     }
 }

@@ -103,9 +103,14 @@ namespace UnityEngine
                         if (!IsSerialized(field)) continue;
                         var value = field.GetValue(target);
                         if (value == null) field.SetValue(target, value = EmptyValue(field.FieldType));
-                        if (value is IList items && !field.FieldType.GetElementType()?.IsValueType == true) foreach (var item in items) { if (item != null && !(item is Object) && !(item is string)) FillNulls(item, depth + 1); }
-                        else if (value != null && !(value is Object) && !(value is string) && !(value is IList) && !field.FieldType.IsValueType) FillNulls(value, depth + 1);
+                        if (value is IList items) foreach (var item in items) FillNullsOfPlainObject(item, depth + 1);
+                        else FillNullsOfPlainObject(value, depth + 1);
                     }
+        }
+
+        static void FillNullsOfPlainObject(object value, int depth)
+        {
+            if (value != null && !(value is Object) && !(value is string) && !value.GetType().IsValueType) FillNulls(value, depth);
         }
 
         static object EmptyValue(Type type)
