@@ -16,12 +16,19 @@ namespace Player
             TrainingScenes.Register();
             AccountScenes.Register();
             ContentScenes.Register();
+            StoryScenes.Register();
         }
 
         static void RegisterManagers()
         {
             foreach (var type in Screens)
                 EngineHost.RegisterPrefab("Screens/" + type.Name, () => Titled(Wiring.Make(type), "Screen." + type.Name));
+            EngineHost.RegisterPrefab("Screens/StorySelectionScreen", () =>
+            {
+                var screen = Wiring.Make<StorySelectionScreen>();
+                Wiring.Set(screen, "chapters", Enumerable.Range(0, 5).Select(i => Resources.Load<StoryChapter>("Data/Story/Chapter_" + i)));
+                return Titled(screen, "Screen.StorySelectionScreen");
+            });
             foreach (var type in Wiring.TypesOf<BaseDecoration>())
                 EngineHost.RegisterPrefab("Decorations/" + type.Name, () => Wiring.Make(type).gameObject);
             foreach (var type in Wiring.TypesOf<Popup>())
@@ -39,6 +46,12 @@ namespace Player
                 Wiring.Set(manager, "screens", Screens.Select(t => (BaseScreen)Resources.Load("Screens/" + t.Name, t)));
                 Wiring.Set(manager, "decorations", Wiring.TypesOf<BaseDecoration>().Select(t => (BaseDecoration)Resources.Load("Decorations/" + t.Name, t)));
                 return manager.gameObject;
+            });
+            EngineHost.RegisterPrefab("Popups/SkinElementPickPopup", () =>
+            {
+                var popup = Wiring.Make<SkinElementPickPopup>();
+                Wiring.Set(popup, "skinDefinition", Resources.Load<SkinDefinition>("Data/Skins/SkinDefinition"));
+                return popup.gameObject;
             });
             EngineHost.RegisterPrefab("Popups/RateMePopup", () =>
             {
@@ -66,7 +79,7 @@ namespace Player
         };
 
         /// <summary>A title label that follows the language.</summary>
-        static GameObject Titled(Component screen, string key)
+        internal static GameObject Titled(Component screen, string key)
         {
             var title = Wiring.Make<TMPro.TextMeshProUGUI>("title", screen.transform);
             Wiring.Set(title.gameObject.AddComponent<LocalizedText>(), "originalKey", key);
@@ -82,18 +95,23 @@ namespace Player
                 typeof(StoryModeManager), typeof(TimeManager), typeof(RealtimeResourceManager) })
                 Wiring.Make(type, type.Name, manager.transform);
             Wiring.Set(manager, "audioMixer", new UnityEngine.Audio.AudioMixer());
-            manager.numbers = Enumerable.Range(0, 10).Select(i => Resources.Load<AudioClip>("Audio/Numbers/Number_" + i)).ToArray();
+            manager.numbers = Enumerable.Range(0, 11).Select(i => Resources.Load<AudioClip>("Audio/Numbers/Number_" + i)).ToArray();
             manager.glovesIcons = Enumerable.Range(0, 12).Select(i => Resources.Load<Sprite>("Sprites/Skins/Gloves_" + i.ToString("00"))).ToArray();
             manager.pantsIcons = Enumerable.Range(0, 12).Select(i => Resources.Load<Sprite>("Sprites/Skins/Pants_" + i.ToString("00"))).ToArray();
             manager.GetComponentInChildren<BoxerManager>().boxerSet = Resources.Load<BoxerSet>("Data/Boxers/BoxerSet");
             manager.GetComponentInChildren<StageManager>().stageSet = Resources.Load<StageSet>("Data/Stages/StageSet");
             manager.GetComponentInChildren<TrainingStageManager>().stageSet = Resources.Load<StageSet>("Data/Stages/TrainingStageSet");
+            ContentScenes.SetUpManagers(manager);
             return manager.gameObject;
         }
 
         static string[] Championships(string language)
         {
-            return new string[9];
+            return language == "en"
+                ? new[] { "Rookie Cup", "Amateur League", "Regional Championship", "National Championship", "Continental Championship",
+                    "Intercontinental Title", "World Championship", "Undisputed Championship", "Hall of Fame Classic" }
+                : new[] { "Copa Novato", "Liga Amateur", "Campeonato Regional", "Campeonato Nacional", "Campeonato Continental",
+                    "Título Intercontinental", "Campeonato Mundial", "Campeonato Indiscutido", "Clásico del Salón de la Fama" };
         }
 
         static void BuildMainMenu()

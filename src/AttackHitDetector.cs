@@ -28,7 +28,7 @@ public class AttackHitDetector : MonoBehaviour
     {
         get
         {
-            return bodyPart == BodyPart.Head || bodyPart == BodyPart.HandRight;
+            return bodyPart == BodyPart.Head || bodyPart == BodyPart.HandLeft || bodyPart == BodyPart.HandRight;
         }
     }
 
@@ -43,7 +43,7 @@ public class AttackHitDetector : MonoBehaviour
 
         Character characterWithCombo = null;
 
-        // A hit counts only when the other collider is an attacking part (head or right hand) of a
+        // A hit counts only when the other collider is an attacking part (head or either hand) of a
         // character mid-attack. The character owning this detector then takes the attacker's last
         // skill.
         if (hitDetector != null && enemy != null && enemy.Attack.IsAttackInProgress && hitDetector.IsAttackingPart && currentCharacter != null)

@@ -12,6 +12,8 @@ public class MainMenuSceneManager : MonoBehaviour
 
     private IEnumerator Start()
     {
+        // The game services (achievements, leaderboards, ads, storage), kept across scenes.
+        WelbeVo.PriledexUnit.Initialize();
         OWDataStorage.Instance.Load();
         // A cloud load answers later; guest data is there at once.
         yield return new WaitUntil(() => OWDataStorage.Instance.SavedData != null);

@@ -52,6 +52,7 @@ public class PlayerInputs : BaseInputs
     private void Update()
     {
         GetMovementInput();
+        GetKeyBoardInput();
     }
 
     private void OnTapOff()

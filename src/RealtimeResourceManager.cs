@@ -36,6 +36,7 @@ public class RealtimeResourceManager : MonoBehaviour
     /// Seconds between NTP requests in StartTicking. A network reply can then trigger a save.
     /// </summary>
     [SerializeField] private int savingInterval = 15;
+    [SerializeField] private string ntpServer = "pool.ntp.org";
 
     private bool alive;
     private long lastValidTimestamp;
@@ -203,7 +204,7 @@ public class RealtimeResourceManager : MonoBehaviour
             // First byte of an NTP client request: leap indicator 0, version 3, mode 3.
             ntpData[0] = 0x1B;
             // Only the first resolved address is tried.
-            var addresses = Dns.GetHostEntry("pool.ntp.org").AddressList;
+            var addresses = Dns.GetHostEntry(ntpServer).AddressList;
 
             socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             socket.Connect(new IPEndPoint(addresses[0], 123));

@@ -12,6 +12,7 @@ using System.Net.Sockets;
 public class TimeManager : MonoBehaviour
 {
     private Socket socket;
+    [SerializeField] private string ntpServer = "pool.ntp.org";
 
     /// <summary>
     /// The empty default handler lets the event be raised with no subscribers.
@@ -31,7 +32,7 @@ public class TimeManager : MonoBehaviour
         {
             var ntpData = new byte[48];
             ntpData[0] = 0x1B;
-            var addresses = Dns.GetHostEntry("pool.ntp.org").AddressList;
+            var addresses = Dns.GetHostEntry(ntpServer).AddressList;
 
             socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             socket.Connect(new IPEndPoint(addresses[0], 123));

@@ -1,9 +1,10 @@
 using Extensions.System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Base of a training drill: the drill rates itself and, when it ends, the result popup shows the
-/// rating and summary for the selected training type.
+/// rating and summary for the selected training type, and closing it returns to the main menu.
 /// </summary>
 public abstract class TrainingController : MonoBehaviour
 {
@@ -20,6 +21,8 @@ public abstract class TrainingController : MonoBehaviour
     {
         var popup = PopupManager.Instance.ShowPopup<TrainingResultPopup>();
         popup.SetContent(TrainingModeSelector.trainingType, TrainingPerformance, TrainingSummary);
+        // Accepting adds the points first; closing either way leaves the drill.
+        popup.OnPopupClose += () => SceneManager.LoadScene("MainMenu");
     }
 
     /// <summary>

@@ -20,6 +20,7 @@ public class TrainingResultPopup : Popup
 
     public void SetContent(TrainingType trainingType, float trainingPerformance, string caption)
     {
+        this.trainingType = trainingType;
         captionText.text = caption;
 
         performanceText.text = string.Format("{0}{1:0}%",
@@ -30,5 +31,23 @@ public class TrainingResultPopup : Popup
         // round(18.25) = 18, times 2 is 36.
         obtainedPoints = Mathf.RoundToInt(trainingPerformance.ClampToUnit() * 25f) * 2;
         pointsText.text = Localization.GetStringFormatted(Localization.CurrentLanguage, pointsKey, obtainedPoints);
+    }
+
+    protected override void AcceptingAction()
+    {
+        OWPersistentData data = OWDataStorage.Instance.SavedData;
+        switch (trainingType)
+        {
+            case TrainingType.Strength:
+                data.strengthExperience += obtainedPoints;
+                break;
+            case TrainingType.Endurance:
+                data.enduranceExperience += obtainedPoints;
+                break;
+            case TrainingType.Agility:
+                data.agilityExperience += obtainedPoints;
+                break;
+        }
+        OWDataStorage.Instance.Save();
     }
 }

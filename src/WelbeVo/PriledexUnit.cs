@@ -3,9 +3,9 @@ using UnityEngine;
 namespace WelbeVo
 {
 	/// <summary>
-	/// Entry to the game services. The first access builds one persistent services object (from the
-	/// Resources prefab "Managers/PriledexUnit" when there is one) holding the managers and their
-	/// adapters, and initializes each manager.
+	/// Entry to the game services. Initialize (the main-menu start calls it; the first access does
+	/// too) builds one persistent services object, from the Resources prefab "Managers/PriledexUnit"
+	/// when there is one, holding the managers and their adapters, and initializes each manager.
 	/// </summary>
 	public static class PriledexUnit
 	{
@@ -31,12 +31,20 @@ namespace WelbeVo
 			get { return GetManager<StorageManager>(); }
 		}
 
-		private static T GetManager<T>() where T : Component
+		/// <summary>
+		/// Builds the services once; later calls, and calls in later scenes, keep the same object.
+		/// </summary>
+		public static void Initialize()
 		{
 			if (services == null)
 			{
 				CreateServices();
 			}
+		}
+
+		private static T GetManager<T>() where T : Component
+		{
+			Initialize();
 			return services.GetComponent<T>();
 		}
 

@@ -4,25 +4,65 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 
-public static class Program
+public class OWServer : IDisposable
 {
-    private static readonly Dictionary<string, string> passwords = new Dictionary<string, string>();
+    private readonly Dictionary<string, string> passwords = new Dictionary<string, string>();
 
-    private static readonly Dictionary<string, string> saves = new Dictionary<string, string>();
+    private readonly Dictionary<string, string> saves = new Dictionary<string, string>();
+
+    private readonly HttpListener listener = new HttpListener();
+
+    /// <summary>The folder URL the scripts are under (OWSettings.phpFolderURL), with its trailing slash.</summary>
+    public string Url { get; private set; }
 
     public static void Main(string[] args)
     {
-        string prefix = "http://127.0.0.1:" + (args.Length > 0 ? args[0] : "8085") + "/";
-        HttpListener listener = new HttpListener();
-        listener.Prefixes.Add(prefix);
+        using (OWServer server = new OWServer(args.Length > 0 ? int.Parse(args[0]) : 8085))
+        {
+            Console.WriteLine("OWServer listening on " + server.Url);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+
+    /// <summary>Starts answering on the port (0: a free one) on a background thread until disposed.</summary>
+    public OWServer(int port)
+    {
+        if (port == 0)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+        }
+        Url = "http://127.0.0.1:" + port + "/";
+        listener.Prefixes.Add(Url);
         listener.Start();
-        Console.WriteLine("OWServer listening on " + prefix);
+        new Thread(Serve) { IsBackground = true }.Start();
+    }
+
+    public void Dispose()
+    {
+        listener.Close();
+    }
+
+    private void Serve()
+    {
         while (true)
         {
-            HttpListenerContext context = listener.GetContext();
+            HttpListenerContext context;
+            try
+            {
+                context = listener.GetContext();
+            }
+            catch (Exception)
+            {
+                return;
+            }
             string script = context.Request.Url.Segments.Last();
             string reply;
             try
@@ -41,8 +81,7 @@ public static class Program
             context.Response.Close();
         }
     }
-
-    private static string Answer(string script, List<KeyValuePair<string, string>> form)
+    private string Answer(string script, List<KeyValuePair<string, string>> form)
     {
         string user = Field(form, "username");
         string password;
