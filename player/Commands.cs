@@ -16,8 +16,10 @@ namespace Player
         public const string Help =
 @"frame [n]                      run n frames (1/60 s each)
 wait <seconds>                 run frames for that much time
+sleep <seconds>                run frames for that much real time (for replies over the network)
 call <Type> <Method> [args]    call a public method of the newest live component of that type
 press <object name>            press a button (its onClick) and select the object
+type <object name> <text>      set the text of an active input field ("" for none)
 tap <x> <y>                    touch down and up at a screen point
 touch <down|move|up> <id> [x y]
 swipe <x1> <y1> <x2> <y2>      a quick touch from one point to another
@@ -52,6 +54,9 @@ quit";
             {
                 case "frame": EngineHost.Advance(words.Length > 1 ? int.Parse(words[1]) / 60f : 1 / 60f); break;
                 case "wait": EngineHost.Advance(Float(words[1])); break;
+                case "sleep":
+                    for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < Float(words[1]);) { EngineHost.Frame(); System.Threading.Thread.Sleep(16); }
+                    break;
                 case "call":
                     var result = Call(words[1], words[2], words.Skip(3).ToArray());
                     if (result != null) output.WriteLine(result);
@@ -60,6 +65,11 @@ quit";
                 case "press":
                     var target = FindActive(words[1]) ?? throw new ArgumentException("no active object " + words[1]);
                     EngineHost.Press(target);
+                    EngineHost.Frame();
+                    break;
+                case "type":
+                    ((FindActive(words[1]) ?? throw new ArgumentException("no active object " + words[1])).GetComponent<InputField>()
+                        ?? throw new ArgumentException(words[1] + " is no input field")).text = words.Length > 2 ? words[2] : "";
                     EngineHost.Frame();
                     break;
                 case "tap":

@@ -79,7 +79,11 @@ namespace Player
             battleStats.gameObject.AddComponent<Animator>();
             Wiring.Fill(battleStats);
             foreach (var field in new[] { "win", "lose" })
-                Wiring.Get<GameObject>(battleStats, field).SetActive(false);
+            {
+                var result = Wiring.Get<GameObject>(battleStats, field);
+                result.AddComponent<TextMeshProUGUI>().text = field == "win" ? "YOU WIN" : "YOU LOSE";
+                result.SetActive(false);
+            }
             Click(Wiring.Get<GameObject>(battleStats, "videoButton"), battleStats.OnWatchVideoButtonClicked);
             Click(battleStats.nextButton, battleStats.OnNextFightButtonClicked);
             Click(Child<Transform>(battleStats.transform, "FightMenuButton").gameObject, battleStats.OnFightMenuButtonClicked);
@@ -172,7 +176,7 @@ namespace Player
             var screen = Wiring.Make<ArcadeModeCharacterPickScreen>();
             foreach (var button in screen.GetComponentsInChildren<SkinElementButton>(true))
                 Click(button.gameObject, button.OnClicked);
-            return screen.gameObject;
+            return Scenes.Titled(screen, "Screen.ArcadeModeCharacterPickScreen");
         }
 
         static GameObject BuildStagePick()
@@ -181,7 +185,7 @@ namespace Player
             Click(display.gameObject, display.OnClicked);
             var screen = Wiring.Make<StagePickScreen>();
             Wiring.Set(screen, "stageDisplayPrefab", display);
-            return screen.gameObject;
+            return Scenes.Titled(screen, "Screen.StagePickScreen");
         }
 
         static GameObject BuildSkinElementPick()

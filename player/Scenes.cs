@@ -95,6 +95,8 @@ namespace Player
                 typeof(StoryModeManager), typeof(TimeManager), typeof(RealtimeResourceManager) })
                 Wiring.Make(type, type.Name, manager.transform);
             Wiring.Set(manager, "audioMixer", new UnityEngine.Audio.AudioMixer());
+            manager.hitEffect = Resources.Load<GameObject>("Effects/HitEffect");
+            manager.hitSound = Resources.Load<GameObject>("Effects/HitSound");
             manager.numbers = Enumerable.Range(0, 11).Select(i => Resources.Load<AudioClip>("Audio/Numbers/Number_" + i)).ToArray();
             manager.glovesIcons = Enumerable.Range(0, 12).Select(i => Resources.Load<Sprite>("Sprites/Skins/Gloves_" + i.ToString("00"))).ToArray();
             manager.pantsIcons = Enumerable.Range(0, 12).Select(i => Resources.Load<Sprite>("Sprites/Skins/Pants_" + i.ToString("00"))).ToArray();

@@ -257,6 +257,7 @@ public class BattleStats : MonoBehaviour
                 {
                     data.storyChapterIndex = 0;
                     data.prestige = (data.prestige + 1).ClampTo(0, 8);
+                    WelbeVo.PriledexUnit.Achievements.Current.UnlockAchievement("YOUR_STORY_MODE_ACHIEVEMENT_ID");
                     data.GenerateNewStoryChapterFights();
                     storyModeFightMenuScreenType = typeof(StorySelectionScreen);
                     GameManager.Instance.initialPopup = typeof(PrestigeIncreasePopup);

@@ -214,7 +214,8 @@ public class RealtimeResourceManager : MonoBehaviour
             sendingEventArgs.SetBuffer(ntpData, 0, ntpData.Length);
             sendingEventArgs.Completed += OnSocketSendingCompleted;
 
-            socket.SendAsync(sendingEventArgs);
+            // An operation that completes at once raises no Completed event, so its handler is called here.
+            if (!socket.SendAsync(sendingEventArgs)) OnSocketSendingCompleted(socket, sendingEventArgs);
         }
         catch (Exception e)
         {
@@ -238,7 +239,7 @@ public class RealtimeResourceManager : MonoBehaviour
         {
             e.Completed += OnSocketReceivingCompleted;
             // The same event args and buffer carry the reply, overwriting the request bytes.
-            socket.ReceiveAsync(e);
+            if (!socket.ReceiveAsync(e)) OnSocketReceivingCompleted(socket, e);
         }
         else
         {

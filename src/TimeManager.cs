@@ -44,7 +44,8 @@ public class TimeManager : MonoBehaviour
             sendingEventArgs.UserToken = callback;
             sendingEventArgs.Completed += OnSocketSendingCompleted;
 
-            socket.SendAsync(sendingEventArgs);
+            // An operation that completes at once raises no Completed event, so its handler is called here.
+            if (!socket.SendAsync(sendingEventArgs)) OnSocketSendingCompleted(socket, sendingEventArgs);
         }
         catch (Exception e)
         {
@@ -69,7 +70,7 @@ public class TimeManager : MonoBehaviour
         if (e.SocketError == SocketError.Success)
         {
             e.Completed += OnSocketReceivingCompleted;
-            socket.ReceiveAsync(e);
+            if (!socket.ReceiveAsync(e)) OnSocketReceivingCompleted(socket, e);
         }
         else
         {

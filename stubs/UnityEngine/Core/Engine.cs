@@ -240,6 +240,8 @@ namespace UnityEngine
         internal static void Reset()
         {
             foreach (var go in objects.ToArray()) if (go.transformValue.parentValue == null) DestroyNow(go);
+            // What an OnDestroy made meanwhile (a singleton's Instance) goes too, without messages.
+            foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear();
             components.Clear();
             coroutines.Clear();
