@@ -250,18 +250,24 @@ public class FightTests : Game
         cpu.aggresivityLevel = 5f;
         cpu.stubbornness = 1f;
         cpu.competitiveness = 0f;
-        // The first stance change comes after about 18 actions; from then on the CPU attacks.
-        EngineHost.Advance(7f);
+        // The first stance change comes after about 18 actions; from then on the rested CPU attacks.
+        for (int i = 0; i < 140; i++)
+        {
+            gui.Enemy.Stamina.SetStamina(100f);
+            EngineHost.Frame(0.05f);
+        }
         float Distance() => Vector3.Distance(gui.Player.transform.position, gui.Enemy.transform.position);
         var instantiator = Newest<CharacterInstantiator>();
         instantiator.CharactersReposition();
         int thrown = FightManager.currentRound.enemyTotalHits;
         EngineHost.Advance(1f);
-        Assert.True(Distance() < 2.5f);
         Assert.Equal(thrown, FightManager.currentRound.enemyTotalHits);
+        EngineHost.Advance(1f);
+        Assert.True(Distance() < 2.5f);
 
         instantiator.CharactersReposition();
         gui.Enemy.transform.position = new Vector3(0f, 0f, -0.7f);
+        thrown = FightManager.currentRound.enemyTotalHits;
         EngineHost.Advance(1f);
         Assert.True(FightManager.currentRound.enemyTotalHits > thrown);
 

@@ -310,6 +310,11 @@ public class StoryTests : Game
     [Fact]
     public void AdmobBannerInterstitialAndRewardedVideoLoadShowAndReload()
     {
+        // The SDK's one video ad outlives each test's engine: drop the reward handlers of adapters earlier tests destroyed.
+        var rewarded = typeof(GoogleMobileAds.Api.RewardBasedVideoAd).GetField("OnAdRewarded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        var handlers = (System.Delegate)rewarded.GetValue(GoogleMobileAds.Api.RewardBasedVideoAd.Instance);
+        rewarded.SetValue(GoogleMobileAds.Api.RewardBasedVideoAd.Instance, handlers == null ? null
+            : System.Delegate.Combine(handlers.GetInvocationList().Where(h => (Object)h.Target != null).ToArray()));
         PriledexUnit.Initialize();
         var ads = Object.FindObjectOfType<AdmobAdsAdapter>();
         Assert.True(ads.IsBannerReady && ads.IsInterstitialReady && ads.IsRewardedVideoReady);
