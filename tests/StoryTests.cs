@@ -63,12 +63,12 @@ public class StoryTests : Game
         var gui = Newest<CustomBattleGUI>();
         for (int i = 0; i < 300 && !gui.BattleStats.gameObject.activeInHierarchy; i++) EngineHost.Advance(0.5f, 0.05f);
         EngineHost.Advance(1f, 0.05f);
-        Assert.True(Wiring("lose", gui.BattleStats).activeSelf);
+        Assert.True(Part("lose", gui.BattleStats).activeSelf);
         EngineHost.Press(GameObject.Find("FightMenuButton"));
         EngineHost.Advance(3f, 0.05f);
     }
 
-    static GameObject Wiring(string field, Component owner) => Player.Wiring.Get<GameObject>(owner, field);
+    static GameObject Part(string field, Component owner) => Player.Wiring.Get<GameObject>(owner, field);
 
     static string[] Texts(Component root) => root.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text).ToArray();
 
@@ -154,7 +154,7 @@ public class StoryTests : Game
         Assert.Contains("Next Round: 2", Texts(Screen));
         Assert.Contains("(Best Score: 2)", Texts(Screen));
         var rounds = Screen.GetComponentsInChildren<SurvivalOpponentDisplay>();
-        Assert.Equal(new[] { true, false, false }, rounds.Select(r => Wiring("winGroup", r).activeSelf));
+        Assert.Equal(new[] { true, false, false }, rounds.Select(r => Part("winGroup", r).activeSelf));
         Assert.Equal("UNKNOWN", Texts(rounds[2])[1]);
 
         Call("SurvivalProgressScreen", "OnContinueButtonClicked");
