@@ -157,7 +157,7 @@ public class FightTests : Game
         EngineHost.Advance(0.6f);
         Assert.Equal(playerWins, Child(gui.BattleStats, "win").activeSelf);
         Assert.Equal(!playerWins, Child(gui.BattleStats, "lose").activeSelf);
-        Assert.False(Newest<PlayerInputs>() != null);
+        Assert.Null(Newest<PlayerInputs>());
     }
 
     [Fact]
