@@ -23,12 +23,6 @@ namespace Player
         {
             foreach (var type in Screens)
                 EngineHost.RegisterPrefab("Screens/" + type.Name, () => Titled(Wiring.Make(type), "Screen." + type.Name));
-            EngineHost.RegisterPrefab("Screens/StorySelectionScreen", () =>
-            {
-                var screen = Wiring.Make<StorySelectionScreen>();
-                Wiring.Set(screen, "chapters", Enumerable.Range(0, 5).Select(i => Resources.Load<StoryChapter>("Data/Story/Chapter_" + i)));
-                return Titled(screen, "Screen.StorySelectionScreen");
-            });
             foreach (var type in Wiring.TypesOf<BaseDecoration>())
                 EngineHost.RegisterPrefab("Decorations/" + type.Name, () => Wiring.Make(type).gameObject);
             foreach (var type in Wiring.TypesOf<Popup>())
@@ -46,12 +40,6 @@ namespace Player
                 Wiring.Set(manager, "screens", Screens.Select(t => (BaseScreen)Resources.Load("Screens/" + t.Name, t)));
                 Wiring.Set(manager, "decorations", Wiring.TypesOf<BaseDecoration>().Select(t => (BaseDecoration)Resources.Load("Decorations/" + t.Name, t)));
                 return manager.gameObject;
-            });
-            EngineHost.RegisterPrefab("Popups/SkinElementPickPopup", () =>
-            {
-                var popup = Wiring.Make<SkinElementPickPopup>();
-                Wiring.Set(popup, "skinDefinition", Resources.Load<SkinDefinition>("Data/Skins/SkinDefinition"));
-                return popup.gameObject;
             });
             EngineHost.RegisterPrefab("Popups/RateMePopup", () =>
             {
