@@ -104,10 +104,12 @@ public class ContentTests : Game
         var manager = GameManager.Get<RealtimeResourceManager>();
         // 1000 s at one unit per 300 s: 3 units and 100 s over.
         Assert.Equal(5, manager.GetCurrentValue("Energy"));
-        Assert.InRange(manager.GetChargingTimeSeconds("Energy"), 100, 101);
+        // 101 when the clock turned a second between setting the timestamp and the manager reading it.
+        var secondsToCharge = manager.GetChargingTimeSeconds("Energy");
+        Assert.InRange(secondsToCharge, 100, 101);
         Assert.StartsWith("1:4", manager.GetChargingTimeText("Energy"));
         Assert.Equal(-1, manager.GetCurrentValue("Gold"));
-        EngineHost.Advance(100.5f, 0.25f);
+        EngineHost.Advance(secondsToCharge + 0.5f, 0.25f);
         Assert.Equal(6, manager.GetCurrentValue("Energy"));
         Assert.Equal(300, manager.GetChargingTimeSeconds("Energy"));
         Load("Library", 0.1f);

@@ -16,6 +16,8 @@ public abstract class Game : IDisposable
     protected Game()
     {
         EngineHost.Reset();
+        // The same numbers every run, so what the game draws (CPU moves, opponents) does not decide a result.
+        UnityEngine.Random.InitState(1);
         Directory.CreateDirectory(SaveFolder);
         EngineHost.PersistentDataPath = SaveFolder;
         Player.Scenes.Register();

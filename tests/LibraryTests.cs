@@ -65,10 +65,13 @@ public class LibraryTests : Game
         Load("Library", 0.1f);
         Character Boxer(string name, Vector3 position)
         {
+            // Active, as the camera is parented to the downed boxer (under an inactive one it would miss its OnDisable
+            // and stay subscribed to the static OnKOend); its scripts disabled, as they need a whole fighter.
             var go = new GameObject(name);
-            go.SetActive(false);
             go.transform.position = position;
-            return go.AddComponent<Character>();
+            var boxer = go.AddComponent<Character>();
+            foreach (var script in go.GetComponents<MonoBehaviour>()) script.enabled = false;
+            return boxer;
         }
         var player = Boxer("Player", Vector3.zero);
         var enemy = Boxer("Enemy", new Vector3(0f, 0f, 2f));

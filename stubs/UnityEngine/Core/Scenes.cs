@@ -82,6 +82,7 @@ namespace UnityEngine.SceneManagement
             pendingName = null;
             loading = false;
             activeScene = default;
+            sceneLoaded = null;
         }
     }
 }

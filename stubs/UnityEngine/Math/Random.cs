@@ -3,7 +3,9 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static readonly System.Random generator = new System.Random();
+        static System.Random generator = new System.Random();
+
+        public static void InitState(int seed) { generator = new System.Random(seed); }
 
         public static float value { get { return (float)generator.NextDouble(); } }
 

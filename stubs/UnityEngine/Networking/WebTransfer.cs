@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the shared transfer behind WWW and UnityWebRequest: http(s) over
-// HttpClient, file:// (or a plain path) read from disk; started at once, finished on a worker thread.
+// HttpClient, file:// (or a plain path) read from disk; started at once, finished on a worker thread, seen done from the next frame.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -11,7 +11,11 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient();
 
-        public volatile bool isDone;
+        volatile bool finished;
+        readonly int startFrame = Time.frameCount;
+
+        /// <summary>As in Unity, a request is seen done at the earliest in the frame after the one that started it.</summary>
+        public bool isDone { get { return finished && Time.frameCount > startFrame; } }
         public byte[] bytes = new byte[0];
         public string networkError;
         public long responseCode;
@@ -50,7 +54,7 @@ namespace UnityEngine
                 }
                 finally
                 {
-                    isDone = true;
+                    finished = true;
                 }
             });
         }
