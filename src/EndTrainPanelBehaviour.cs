@@ -21,19 +21,7 @@ public class EndTrainPanelBehaviour : MonoBehaviour
         averageText.text = average.ToString("0.0");
         pointsText.text = "+" + points;
 
-        OWPersistentData data = OWDataStorage.Instance.SavedData;
-        switch (TrainingModeSelector.trainingType)
-        {
-            case TrainingType.Strength:
-                data.strengthExperience += points;
-                break;
-            case TrainingType.Endurance:
-                data.enduranceExperience += points;
-                break;
-            case TrainingType.Agility:
-                data.agilityExperience += points;
-                break;
-        }
+        OWDataStorage.Instance.SavedData.AddTrainingExperience(TrainingModeSelector.trainingType, points);
         OWDataStorage.Instance.Save();
     }
 

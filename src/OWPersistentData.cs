@@ -184,6 +184,22 @@ public class OWPersistentData : IStorageData
         return TimeSpan.FromMilliseconds(timeLeft > 0 ? timeLeft : 0);
     }
 
+    internal void AddTrainingExperience(TrainingType trainingType, int points)
+    {
+        switch (trainingType)
+        {
+            case TrainingType.Strength:
+                strengthExperience += points;
+                break;
+            case TrainingType.Endurance:
+                enduranceExperience += points;
+                break;
+            case TrainingType.Agility:
+                agilityExperience += points;
+                break;
+        }
+    }
+
     private void RechargeAvailableTrainings()
     {
         availableStrengthTrainings = 3;

@@ -35,19 +35,7 @@ public class TrainingResultPopup : Popup
 
     protected override void AcceptingAction()
     {
-        OWPersistentData data = OWDataStorage.Instance.SavedData;
-        switch (trainingType)
-        {
-            case TrainingType.Strength:
-                data.strengthExperience += obtainedPoints;
-                break;
-            case TrainingType.Endurance:
-                data.enduranceExperience += obtainedPoints;
-                break;
-            case TrainingType.Agility:
-                data.agilityExperience += obtainedPoints;
-                break;
-        }
+        OWDataStorage.Instance.SavedData.AddTrainingExperience(trainingType, obtainedPoints);
         OWDataStorage.Instance.Save();
     }
 }
