@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Extensions.Geometry;
 using UnityEngine;
 
 /// <summary>
@@ -36,21 +35,10 @@ public class ZenbetorInput : MonoBehaviour
 
     private bool isJoystickActive;
     private Vector2 joystickValue;
+    private int joystickTouchId = -1;
+    private int doubleTapTouchId = -1;
     private float lastTapTime = float.MinValue;
     private readonly Dictionary<int, TouchInfo> touchInfos = new Dictionary<int, TouchInfo>();
-
-    private class TouchInfo
-    {
-        public Vector2 startPosition;
-        public Vector2 position;
-        public bool isJoystick;
-        public bool isDoubleTap;
-
-        public PolarVector2 Movement
-        {
-            get { return PolarVector2.CartesianToPolar(position - startPosition); }
-        }
-    }
 
     public bool IsJoystickActive
     {
@@ -68,6 +56,7 @@ public class ZenbetorInput : MonoBehaviour
     private void OnDisable()
     {
         touchInfos.Clear();
+        joystickTouchId = doubleTapTouchId = -1;
         ReleaseJoystick();
     }
 
@@ -84,17 +73,18 @@ public class ZenbetorInput : MonoBehaviour
             TouchInfo info;
             if (touch.phase == TouchPhase.Began)
             {
-                info = touchInfos[touch.fingerId] = Begin(touch.position);
+                info = touchInfos[touch.fingerId] = new TouchInfo { touchId = touch.fingerId, startPixelPosition = touch.position };
+                Begin(info);
             }
             else if (!touchInfos.TryGetValue(touch.fingerId, out info))
             {
                 continue;
             }
 
-            info.position = touch.position;
-            if (info.isJoystick && isJoystickActive)
+            info.endPixelPosition = touch.position;
+            if (info.touchId == joystickTouchId && isJoystickActive)
             {
-                var stick = (info.position - info.startPosition) / (joystickRadius * Screen.height);
+                var stick = (info.endPixelPosition - info.startPixelPosition) / (joystickRadius * Screen.height);
                 joystickValue = stick.magnitude > 1f ? stick.normalized : stick;
             }
 
@@ -106,46 +96,47 @@ public class ZenbetorInput : MonoBehaviour
         }
     }
 
-    private TouchInfo Begin(Vector2 position)
+    private void Begin(TouchInfo info)
     {
-        var info = new TouchInfo { startPosition = position, position = position };
+        Vector2 position = info.startPixelPosition;
         if (IsJoystickZoneEnabled && !isJoystickActive && position.x < joystickZone.x * Screen.width && position.y < joystickZone.y * Screen.height)
         {
-            info.isJoystick = isJoystickActive = true;
+            joystickTouchId = info.touchId;
+            isJoystickActive = true;
         }
         else if (Time.time - lastTapTime <= doubleTapTime)
         {
             // The second touch of a double tap blocks for as long as it is held.
-            info.isDoubleTap = true;
+            doubleTapTouchId = info.touchId;
             lastTapTime = float.MinValue;
             OnDoubleTapOn();
         }
-        return info;
     }
 
     private void End(TouchInfo info)
     {
-        if (info.isJoystick)
+        if (info.touchId == joystickTouchId)
         {
+            joystickTouchId = -1;
             ReleaseJoystick();
             return;
         }
 
-        if (info.isDoubleTap)
+        if (info.touchId == doubleTapTouchId)
         {
+            doubleTapTouchId = -1;
             OnDoubleTapOff();
             return;
         }
 
-        var movement = info.Movement;
-        if (movement.radius < swipeDistance * Screen.height)
+        if (info.TouchPixelDistance < swipeDistance * Screen.height)
         {
             lastTapTime = Time.time;
             OnTapOff();
             return;
         }
 
-        float angle = movement.azimuth * Mathf.Rad2Deg;
+        float angle = info.TouchAngleDegrees;
         if (angle > 45f && angle < 135f)
             OnSwipeUp();
         else if (angle < -45f && angle > -135f)
