@@ -1,7 +1,5 @@
 // The host's part: the login example scene (ExampleGUI with its panels, input fields and texts), built as the editor would hold it.
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.UI;
 
 namespace Player
 {
@@ -24,39 +22,32 @@ namespace Player
                 return panel;
             }
             var menu = Panel("mainMenuPanel");
-            Button(menu, "SignInButton", gui.GUIGoSignIn);
-            Button(menu, "LogInButton", gui.GUIGoLogIn);
-            Button(menu, "FacebookButton", gui.OnClickFacebookLogin);
+            Wiring.Button(menu.transform, "SignInButton", gui.GUIGoSignIn);
+            Wiring.Button(menu.transform, "LogInButton", gui.GUIGoLogIn);
+            Wiring.Button(menu.transform, "FacebookButton", gui.OnClickFacebookLogin);
             var create = Panel("createUserPanel", "createUser", "createPass");
-            Button(create, "CreateButton", gui.OnClickCreateUserAction);
-            Button(create, "BackButton", gui.GUIGoMainMenu);
+            Wiring.Button(create.transform, "CreateButton", gui.OnClickCreateUserAction);
+            Wiring.Button(create.transform, "BackButton", gui.GUIGoMainMenu);
             var login = Panel("loginUserPanel", "loginUser", "loginPass");
-            Button(login, "EnterButton", gui.OnClickLogInAction);
-            Button(login, "ForgotPasswordButton", gui.OnClickPasswordRequestAction);
-            Button(login, "BackButton", gui.GUIGoMainMenu);
+            Wiring.Button(login.transform, "EnterButton", gui.OnClickLogInAction);
+            Wiring.Button(login.transform, "ForgotPasswordButton", gui.OnClickPasswordRequestAction);
+            Wiring.Button(login.transform, "BackButton", gui.GUIGoMainMenu);
             var newPassword = Panel("newPasswordPanel", "newPasswordUserName", "lastPassword", "newPassword");
-            Button(newPassword, "RequestButton", gui.OnClickChangePasswordAction);
-            Button(newPassword, "BackButton", gui.GUIGoMainMenu);
+            Wiring.Button(newPassword.transform, "RequestButton", gui.OnClickChangePasswordAction);
+            Wiring.Button(newPassword.transform, "BackButton", gui.GUIGoMainMenu);
             // GUIGoChangePasswordPanel is private, so the logged-in panel's button opens the panel itself.
             var loggedIn = Panel("loggedInPanel");
-            Button(loggedIn, "ChangePasswordButton", () => { loggedIn.SetActive(false); newPassword.SetActive(true); });
-            Button(loggedIn, "BackButton", gui.GUIGoMainMenu);
+            Wiring.Button(loggedIn.transform, "ChangePasswordButton", () => { loggedIn.SetActive(false); newPassword.SetActive(true); });
+            Wiring.Button(loggedIn.transform, "BackButton", gui.GUIGoMainMenu);
             var facebook = Panel("facebookConnectedPanel", "userProfileImage", "userNameFB", "idFB", "genderFB", "mailFB");
-            Button(facebook, "ShareButton", gui.OnClickFacebookShare);
-            Button(facebook, "BackButton", gui.GUIGoMainMenu);
+            Wiring.Button(facebook.transform, "ShareButton", gui.OnClickFacebookShare);
+            Wiring.Button(facebook.transform, "BackButton", gui.GUIGoMainMenu);
             var cloud = Panel("cloudSavePanel");
-            Button(cloud, "NewDataButton", gui.OnClickNewData);
-            Button(cloud, "SaveButton", gui.OnClickSave);
-            Button(cloud, "LoadButton", gui.OnClickLoad);
+            Wiring.Button(cloud.transform, "NewDataButton", gui.OnClickNewData);
+            Wiring.Button(cloud.transform, "SaveButton", gui.OnClickSave);
+            Wiring.Button(cloud.transform, "LoadButton", gui.OnClickLoad);
             Wiring.Get<Component>(gui, "debugText").transform.SetSiblingIndex(gui.transform.childCount);
             return gui;
-        }
-
-        static void Button(GameObject panel, string name, UnityAction action)
-        {
-            var button = new GameObject(name).AddComponent<Button>();
-            button.transform.SetParent(panel.transform, false);
-            button.onClick.AddListener(action);
         }
     }
 }

@@ -49,8 +49,8 @@ namespace Player
             camera.AddComponent<CameraKOController>().enabled = false;
 
             var switcher = new GameObject("Panels").AddComponent<CanvasGroupSwitcher>();
-            for (int i = 0; i < 3; i++) Child<CanvasGroup>(switcher.transform, "Panel" + i);
-            Child<Image>(null, "Gauge").gameObject.AddComponent<Gauge>();
+            for (int i = 0; i < 3; i++) Wiring.Child<CanvasGroup>(switcher.transform, "Panel" + i);
+            Wiring.Child<Image>(null, "Gauge").gameObject.AddComponent<Gauge>();
             new GameObject("Trophy").AddComponent<Rotate>();
             new GameObject("Sky").AddComponent<SetUpSkybox>().skybox = Resources.Load<Material>("Materials/Skyboxes/Skybox");
 
@@ -59,10 +59,10 @@ namespace Player
             bundledShader.name = "Standard";
             var ring = new GameObject("Ring").AddComponent<ReassignSader>();
             foreach (var type in new[] { typeof(MeshRenderer), typeof(SpriteRenderer), typeof(ParticleSystemRenderer) })
-                ((Renderer)Child(type, ring.transform, type.Name)).sharedMaterials = new[] { new Material(bundledShader) };
+                ((Renderer)Wiring.Child(type, ring.transform, type.Name)).sharedMaterials = new[] { new Material(bundledShader) };
             ring.GetComponentInChildren<ParticleSystemRenderer>().sharedMaterials = new[] { new Material(bundledShader), null };
 
-            var floor = Child<MeshRenderer>(null, "Floor");
+            var floor = Wiring.Child<MeshRenderer>(null, "Floor");
             var floorMaterial = new Material(Shader.Find("Standard")) { mainTexture = Resources.Load<Texture2D>("Textures/Stages/Screenshot") };
             floorMaterial.mainTextureScale = new Vector2(4f, 4f);
             floor.sharedMaterials = new[] { floorMaterial };
@@ -75,7 +75,7 @@ namespace Player
             baker.shadowOffset = 0.4f;
             baker.GetMyLightMapData();
 
-            var tools = Child<Text>(null, "EditorTools");
+            var tools = Wiring.Child<Text>(null, "EditorTools");
             tools.text = "editor tools";
             tools.gameObject.AddComponent<HideIfNotEditor>();
 
@@ -86,17 +86,8 @@ namespace Player
             reporter.AddComponent<Reporter>();
             reporter.AddComponent<ReporterGUI>();
             foreach (var label in GuiButtons)
-                Child<Button>(null, label).onClick.AddListener(() => GUILayout.PressNext(label));
-            Child<GuiLines>(null, "GUI");
-        }
-
-        static T Child<T>(Transform parent, string name) where T : Component => (T)Child(typeof(T), parent, name);
-
-        static Component Child(Type type, Transform parent, string name)
-        {
-            var go = new GameObject(name);
-            if (parent != null) go.transform.SetParent(parent, false);
-            return go.AddComponent(type);
+                Wiring.Child<Button>(null, label).onClick.AddListener(() => GUILayout.PressNext(label));
+            Wiring.Child<GuiLines>(null, "GUI");
         }
     }
 

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player
@@ -47,7 +46,7 @@ namespace Player
             var fightManager = new GameObject("FightManager").AddComponent<FightManager>();
             var instantiator = Inactive<CharacterInstantiator>("CharacterInstantiator");
             var playerInputs = Inactive<PlayerInputs>("PlayerInputs");
-            var zenbetorInput = Child<ZenbetorInput>(playerInputs.transform, "ZenbetorInput");
+            var zenbetorInput = Wiring.Child<ZenbetorInput>(playerInputs.transform, "ZenbetorInput");
             Wiring.Set(playerInputs, "zenbetorInput", zenbetorInput);
             var cpuInputs = Inactive<CPUInputs>("CpuInputs");
             cpuInputs.timeBetweenStateChange = 0.3f;
@@ -58,24 +57,24 @@ namespace Player
             cpuInputs.stubbornness = 0.5f;
 
             var gui = Inactive<CustomBattleGUI>("CustomBattleGUI");
-            gui.joystick = Child<JoystickController>(gui.transform, "Joystick");
+            gui.joystick = Wiring.Child<JoystickController>(gui.transform, "Joystick");
             Wiring.Set(gui.joystick, "zenbetorInput", zenbetorInput);
-            Wiring.Set(gui.joystick, "handle", Child<RectTransform>(gui.joystick.transform, "Handle"));
-            var koGroup = Child<KoGroup>(gui.transform, "KoGroup");
+            Wiring.Set(gui.joystick, "handle", Wiring.Child<RectTransform>(gui.joystick.transform, "Handle"));
+            var koGroup = Wiring.Child<KoGroup>(gui.transform, "KoGroup");
             koGroup.gameObject.AddComponent<Animator>();
             Wiring.Fill(koGroup);
-            var playerKO = Child<PlayerKO>(gui.transform, "PlayerKO");
+            var playerKO = Wiring.Child<PlayerKO>(gui.transform, "PlayerKO");
             Wiring.Set(playerKO, "customBattleGUI", gui);
-            Click(playerKO.gameObject, playerKO.AddTap);
+            Wiring.Click(playerKO.gameObject, playerKO.AddTap);
             playerKO.gameObject.SetActive(false);
-            var foeKO = Child<FoeKO>(gui.transform, "FoeKO");
+            var foeKO = Wiring.Child<FoeKO>(gui.transform, "FoeKO");
             Wiring.Set(foeKO, "customBattleGUI", gui);
             foeKO.gameObject.SetActive(false);
-            var fade = Child<Image>(gui.transform, "FadeTransition");
+            var fade = Wiring.Child<Image>(gui.transform, "FadeTransition");
             fade.color = new Color(0f, 0f, 0f, 0f);
             fade.gameObject.AddComponent<FadeTransition>();
             fade.gameObject.SetActive(false);
-            var battleStats = Child<BattleStats>(gui.transform, "BattleStats");
+            var battleStats = Wiring.Child<BattleStats>(gui.transform, "BattleStats");
             battleStats.gameObject.AddComponent<Animator>();
             Wiring.Fill(battleStats);
             foreach (var field in new[] { "win", "lose" })
@@ -84,10 +83,10 @@ namespace Player
                 result.AddComponent<TextMeshProUGUI>().text = field == "win" ? "YOU WIN" : "YOU LOSE";
                 result.SetActive(false);
             }
-            Click(Wiring.Get<GameObject>(battleStats, "videoButton"), battleStats.OnWatchVideoButtonClicked);
-            Click(battleStats.nextButton, battleStats.OnNextFightButtonClicked);
-            Click(Child<Transform>(battleStats.transform, "FightMenuButton").gameObject, battleStats.OnFightMenuButtonClicked);
-            Click(Child<Transform>(battleStats.transform, "MainMenuButton").gameObject, battleStats.OnGoToMainMenuButtonClicked);
+            Wiring.Click(Wiring.Get<GameObject>(battleStats, "videoButton"), battleStats.OnWatchVideoButtonClicked);
+            Wiring.Click(battleStats.nextButton, battleStats.OnNextFightButtonClicked);
+            Wiring.Click(Wiring.Child<Transform>(battleStats.transform, "FightMenuButton").gameObject, battleStats.OnFightMenuButtonClicked);
+            Wiring.Click(Wiring.Child<Transform>(battleStats.transform, "MainMenuButton").gameObject, battleStats.OnGoToMainMenuButtonClicked);
             battleStats.gameObject.SetActive(false);
             Wiring.Set(gui, "koGroup", koGroup);
             Wiring.Set(gui, "playerBehaviourKO", playerKO.gameObject);
@@ -99,8 +98,8 @@ namespace Player
             Wiring.Fill(gui);
             foreach (var field in new[] { "player1ComboAttack", "player1Block", "player2ComboAttack", "player2Block" })
                 Wiring.Get<TextMeshProUGUI>(gui, field).gameObject.AddComponent<Animation>();
-            Click(Wiring.Get<Button>(gui, "cameraViewButton").gameObject, gui.OnCameraButtonClicked);
-            Click(Child<Transform>(gui.transform, "PauseButton").gameObject, gui.OnPauseButtonClicked);
+            Wiring.Click(Wiring.Get<Button>(gui, "cameraViewButton").gameObject, gui.OnCameraButtonClicked);
+            Wiring.Click(Wiring.Child<Transform>(gui.transform, "PauseButton").gameObject, gui.OnPauseButtonClicked);
 
             Wiring.Set(instantiator, "playerStartPosition", PlayerStart);
             Wiring.Set(instantiator, "enemyStartPosition", EnemyStart);
@@ -142,17 +141,17 @@ namespace Player
             Part(model.transform, BodyPart.HandRight, new Vector3(0.2f, 1.5f, 0.3f));
             foreach (var part in new[] { "skin", "gloves", "pants" })
             {
-                Wiring.Set(skin, part + "Renderer", Child<MeshRenderer>(model.transform, part));
+                Wiring.Set(skin, part + "Renderer", Wiring.Child<MeshRenderer>(model.transform, part));
                 Wiring.Set(skin, part + "Materials", Materials(char.ToUpper(part[0]) + part.Substring(1), part == "skin" ? 4 : part == "gloves" ? 12 : 16, part == "skin" ? "0" : "00"));
             }
-            Wiring.Set(skin, "hairObjects", Enum.GetNames(typeof(HairType)).Select(hair => Child<MeshRenderer>(model.transform, "Hair" + hair).gameObject));
+            Wiring.Set(skin, "hairObjects", Enum.GetNames(typeof(HairType)).Select(hair => Wiring.Child<MeshRenderer>(model.transform, "Hair" + hair).gameObject));
             Wiring.Set(skin, "hairMaterials", Materials("Hair", 6, "00"));
             return model;
         }
 
         static GameObject Part(Transform model, BodyPart bodyPart, Vector3 position)
         {
-            var detector = Child<AttackHitDetector>(model, bodyPart.ToString());
+            var detector = Wiring.Child<AttackHitDetector>(model, bodyPart.ToString());
             detector.transform.localPosition = position;
             Wiring.Set(detector, "bodyPart", bodyPart);
             return detector.gameObject;
@@ -166,8 +165,8 @@ namespace Player
         static GameObject BuildStage(string name)
         {
             var stage = new GameObject(name);
-            Child<MeshRenderer>(stage.transform, "Ring");
-            Child<Light>(stage.transform, "Light").transform.localPosition = new Vector3(0f, 6f, 0f);
+            Wiring.Child<MeshRenderer>(stage.transform, "Ring");
+            Wiring.Child<Light>(stage.transform, "Light").transform.localPosition = new Vector3(0f, 6f, 0f);
             return stage;
         }
 
@@ -175,14 +174,14 @@ namespace Player
         {
             var screen = Wiring.Make<ArcadeModeCharacterPickScreen>();
             foreach (var button in screen.GetComponentsInChildren<SkinElementButton>(true))
-                Click(button.gameObject, button.OnClicked);
+                Wiring.Click(button.gameObject, button.OnClicked);
             return Scenes.Titled(screen, "Screen.ArcadeModeCharacterPickScreen");
         }
 
         static GameObject BuildStagePick()
         {
             var display = Wiring.Make<StageDisplay>("StageDisplay");
-            Click(display.gameObject, display.OnClicked);
+            Wiring.Click(display.gameObject, display.OnClicked);
             var screen = Wiring.Make<StagePickScreen>();
             Wiring.Set(screen, "stageDisplayPrefab", display);
             return Scenes.Titled(screen, "Screen.StagePickScreen");
@@ -191,7 +190,7 @@ namespace Player
         static GameObject BuildSkinElementPick()
         {
             var button = Wiring.Make<SkinElementButton>("SkinElementButton");
-            Click(button.gameObject, button.OnClicked);
+            Wiring.Click(button.gameObject, button.OnClicked);
             var popup = Wiring.Make<SkinElementPickPopup>();
             Wiring.Set(popup, "skinDefinition", Resources.Load<SkinDefinition>("Data/Skins/SkinDefinition"));
             Wiring.Set(popup, "skinElementButtonPrefab", button);
@@ -203,18 +202,6 @@ namespace Player
             var go = new GameObject(name);
             go.SetActive(false);
             return go.AddComponent<T>();
-        }
-
-        static T Child<T>(Transform parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
-        static void Click(GameObject target, UnityAction action)
-        {
-            (target.GetComponent<Button>() ?? target.AddComponent<Button>()).onClick.AddListener(action);
         }
     }
 }

@@ -1,7 +1,6 @@
 // The host's part: the training scene, its stage prefabs and boxer, and the tutorial scene, built as the editor would hold them.
 using System;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -36,8 +35,8 @@ namespace Player
         static GameObject BuildGoTutorial()
         {
             var popup = Wiring.Make<GoTutorialPopUp>();
-            MakeButton(popup.transform, "GoTutorialButton", () => Object.FindObjectOfType<GoTutorialPopUp>().OnGoToTutorialButtonClicked());
-            MakeButton(popup.transform, "SkipTutorialButton", () => Object.FindObjectOfType<GoTutorialPopUp>().OnSkipTutorialButtonClicked());
+            Wiring.Button(popup.transform, "GoTutorialButton", () => Object.FindObjectOfType<GoTutorialPopUp>().OnGoToTutorialButtonClicked());
+            Wiring.Button(popup.transform, "SkipTutorialButton", () => Object.FindObjectOfType<GoTutorialPopUp>().OnSkipTutorialButtonClicked());
             return popup.gameObject;
         }
 
@@ -69,7 +68,7 @@ namespace Player
             var endurance = Wiring.Make<EnduranceTrainingController>("EnduranceTraining", selector.enduranceCanvas.transform);
             Wiring.Get<Animator>(endurance, "characterAnimator").runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animation/BoxerController");
             GameObject start = null;
-            start = MakeButton(endurance.transform, "StartButton", () => { endurance.StartTraining(); start.SetActive(false); });
+            start = Wiring.Button(endurance.transform, "StartButton", () => { endurance.StartTraining(); start.SetActive(false); });
         }
 
         static GameObject Canvas(string name, TrainingModeSelector selector)
@@ -77,7 +76,7 @@ namespace Player
             var canvas = new GameObject(name, typeof(RectTransform));
             canvas.AddComponent<Canvas>();
             canvas.transform.SetParent(selector.transform, false);
-            MakeButton(canvas.transform, "PauseButton", selector.PauseGame);
+            Wiring.Button(canvas.transform, "PauseButton", selector.PauseGame);
             canvas.SetActive(false);
             return canvas;
         }
@@ -128,7 +127,7 @@ namespace Player
             Common(manager);
             var tapScreen = new GameObject("tapScreenAnimation");
             tapScreen.transform.SetParent(manager.transform, false);
-            MakeButton(tapScreen.transform, "TapButton", () => RunningSceneManager.me.AddTap());
+            Wiring.Button(tapScreen.transform, "TapButton", () => RunningSceneManager.me.AddTap());
             tapScreen.SetActive(false);
             Wiring.Set(manager, "tapScreenAnimation", tapScreen);
             Wiring.Fill(manager);
@@ -142,7 +141,7 @@ namespace Player
         static void Common(MonoBehaviour manager)
         {
             var panel = Wiring.Make<EndTrainPanelBehaviour>("trainingSummary", manager.transform);
-            MakeButton(panel.transform, "ContinueButton", () => Object.FindObjectOfType<EndTrainPanelBehaviour>().OnContinueButtonClicked());
+            Wiring.Button(panel.transform, "ContinueButton", () => Object.FindObjectOfType<EndTrainPanelBehaviour>().OnContinueButtonClicked());
             panel.gameObject.SetActive(false);
             Wiring.Set(manager, "trainingSummary", panel.gameObject);
             var templates = Templates(manager.transform);
@@ -184,14 +183,6 @@ namespace Player
             mark.transform.SetParent(parent, false);
             ((RectTransform)mark.transform).anchoredPosition = new Vector2(x, 0f);
             return mark;
-        }
-
-        public static GameObject MakeButton(Transform parent, string name, UnityAction onClick)
-        {
-            var button = new GameObject(name, typeof(RectTransform)).AddComponent<Button>();
-            button.transform.SetParent(parent, false);
-            button.onClick.AddListener(onClick);
-            return button.gameObject;
         }
     }
 }

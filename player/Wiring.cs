@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -28,10 +30,29 @@ namespace Player
             return component;
         }
 
+        /// <summary>A child object with component T (none: a root object).</summary>
+        public static T Child<T>(Transform parent, string name) where T : Component => (T)Child(typeof(T), parent, name);
+
+        public static Component Child(Type type, Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go.GetComponent(type) ?? go.AddComponent(type);
+        }
+
+        /// <summary>Makes the object a button whose click calls the action, as a scene's OnClick entry does.</summary>
+        public static GameObject Click(GameObject target, UnityAction action)
+        {
+            (target.GetComponent<Button>() ?? target.AddComponent<Button>()).onClick.AddListener(action);
+            return target;
+        }
+
+        public static GameObject Button(Transform parent, string name, UnityAction action) => Click(Child<Button>(parent, name).gameObject, action);
+
         /// <summary>Fills each empty serialized reference of a component with a child object.</summary>
         public static void Fill(Component component, int depth = 0)
         {
-            for (var type = component.GetType(); type != null && type.Assembly == typeof(GameManager).Assembly; type = type.BaseType)
+            for (var type = component.GetType(); type != null && IsGameScript(type); type = type.BaseType)
                 foreach (var field in type.GetFields(Fields))
                 {
                     if (!IsSerialized(field) || !IsEmpty(field.GetValue(component))) continue;
@@ -70,8 +91,14 @@ namespace Player
             if (type == typeof(Transform)) return go.transform;
             if (type.IsAbstract) return null;
             var component = go.GetComponent(type) ?? go.AddComponent(type);
-            if (type.Assembly == typeof(GameManager).Assembly) Fill(component, depth + 1);
+            if (IsGameScript(type)) Fill(component, depth + 1);
             return component;
+        }
+
+        /// <summary>The game's own scripts, not the engine stand-in compiled beside them.</summary>
+        static bool IsGameScript(Type type)
+        {
+            return type.Assembly == typeof(GameManager).Assembly && !(type.Namespace ?? "").StartsWith("UnityEngine") && type.Namespace != "TMPro";
         }
 
         static bool IsPart(Type type)
