@@ -38,11 +38,6 @@ namespace Facebook.Unity
             }
         }
 
-        public static void ActivateApp()
-        {
-            Debug.Log("Facebook: app activated");
-        }
-
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
             LogIn(permissions, callback);
@@ -66,12 +61,6 @@ namespace Facebook.Unity
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, WWWForm formData)
         {
             Answer(callback, Graph(query, method, formData != null));
-        }
-
-        public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
-        {
-            Debug.Log("Facebook: shared link " + contentURL);
-            Answer(callback, new Result(new Dictionary<string, object> { { "id", LocalUserId + "_1" } }) { PostId = LocalUserId + "_1" });
         }
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)

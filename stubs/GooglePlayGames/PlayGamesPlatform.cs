@@ -51,8 +51,6 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Instance { get { return instance; } }
 
-        public static bool DebugLogEnabled { get; set; }
-
         public PlayGamesLocalUser localUser { get { return user; } }
 
         public ISavedGameClient SavedGame { get; private set; }

@@ -43,16 +43,12 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
         string Description { get; }
 
-        TimeSpan TotalTimePlayed { get; }
-
         DateTime LastModifiedTimestamp { get; }
     }
 
     public struct SavedGameMetadataUpdate
     {
         public string UpdatedDescription { get; private set; }
-
-        public TimeSpan? UpdatedPlayedTime { get; private set; }
 
         public class Builder
         {
@@ -61,17 +57,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
             public Builder WithUpdatedDescription(string description)
             {
                 update.UpdatedDescription = description;
-                return this;
-            }
-
-            public Builder WithUpdatedPngCoverImage(byte[] newPngCoverImage)
-            {
-                return this;
-            }
-
-            public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime)
-            {
-                update.UpdatedPlayedTime = newPlayedTime;
                 return this;
             }
 
@@ -100,8 +85,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
         public string Filename { get; set; }
 
         public string Description { get; set; }
-
-        public TimeSpan TotalTimePlayed { get; set; }
 
         public DateTime LastModifiedTimestamp { get; set; }
 
@@ -167,7 +150,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
             record.Data = updatedBinaryData;
             record.LastModifiedTimestamp = DateTime.Now;
             record.Description = updateForMetadata.UpdatedDescription ?? record.Description;
-            record.TotalTimePlayed = updateForMetadata.UpdatedPlayedTime ?? record.TotalTimePlayed;
             Dictionary<string, SavedGameRecord> records = Load();
             records[record.Filename] = record;
             platform.WriteFile(FileName, records);

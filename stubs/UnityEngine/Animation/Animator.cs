@@ -28,14 +28,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out var value) && value; }
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) { return layerWeights.TryGetValue(layerIndex, out var weight) ? weight : layerIndex == 0 ? 1f : 0f; }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            return currentState == null ? new AnimatorStateInfo(string.Empty, 0f, 0f) : StateInfo();
-        }
 
         AnimatorStateInfo StateInfo()
         {
@@ -135,7 +128,6 @@ namespace UnityEngine
 
         public float length { get; }
         public float normalizedTime { get; }
-        public bool IsName(string name) { return this.name == name; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: audio (AudioSource keeps its play state and plays no sound,
+// Stand-in for the Unity engine: audio (AudioSource plays no sound,
 // AudioClip, AudioMixer keeping its exposed values).
 using System.Collections.Generic;
 
@@ -17,17 +17,9 @@ namespace UnityEngine
         public bool mute;
         public float volume = 1f;
         public bool loop;
-        bool playing;
-        float playStartTime;
 
-        // A clip of unknown (zero) length keeps playing until stopped.
-        public bool isPlaying
-        {
-            get { return playing && (loop || clip == null || clip.length <= 0f || Time.time - playStartTime < clip.length); }
-        }
-
-        public void Play() { playing = true; playStartTime = Time.time; }
-        public void Stop() { playing = false; }
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
 

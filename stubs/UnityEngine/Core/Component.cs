@@ -57,8 +57,6 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 
         public Coroutine StartCoroutine(string methodName, object value = null)

@@ -153,7 +153,6 @@ namespace UnityEngine
 
         public virtual bool isDone { get { return done; } }
         public virtual float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
 
         /// <summary>A handler added after completion runs at once; otherwise the frame loop raises it when isDone turns true.</summary>

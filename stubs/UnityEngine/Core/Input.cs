@@ -28,17 +28,13 @@ namespace UnityEngine
     {
         static readonly List<Touch> touchList = new List<Touch>();
         static readonly HashSet<int> endAfterFrame = new HashSet<int>();
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>(), releaseAfterFrame = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), releaseAfterFrame = new HashSet<KeyCode>();
 
         public static int touchCount { get { return touchList.Count; } }
         public static Touch GetTouch(int index) { return touchList[index]; }
         public static Touch[] touches { get { return touchList.ToArray(); } }
-        public static bool touchSupported { get { return true; } }
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
 
         internal static void TouchBegin(int fingerId, Vector2 position)
         {
@@ -77,7 +73,7 @@ namespace UnityEngine
         internal static void KeyUp(KeyCode key)
         {
             if (pressed.Contains(key)) { releaseAfterFrame.Add(key); return; }
-            if (held.Remove(key)) released.Add(key);
+            held.Remove(key);
         }
 
         internal static void EndFrame()
@@ -91,8 +87,7 @@ namespace UnityEngine
                 touchList[i] = touch;
             }
             pressed.Clear();
-            released.Clear();
-            foreach (var key in releaseAfterFrame) if (held.Remove(key)) released.Add(key);
+            foreach (var key in releaseAfterFrame) held.Remove(key);
             releaseAfterFrame.Clear();
         }
 
@@ -102,7 +97,6 @@ namespace UnityEngine
             endAfterFrame.Clear();
             held.Clear();
             pressed.Clear();
-            released.Clear();
             releaseAfterFrame.Clear();
         }
     }

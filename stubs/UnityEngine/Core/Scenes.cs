@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
         public string name { get; }
         public int buildIndex { get; }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
@@ -25,7 +24,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
-        public static int sceneCountInBuildSettings { get { return names.Count; } }
         public static Scene GetActiveScene() { return activeScene; }
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(names[sceneBuildIndex], mode); }

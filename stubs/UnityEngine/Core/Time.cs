@@ -9,11 +9,9 @@ namespace UnityEngine
 
         /// <summary>The scaled frame time; inside FixedUpdate it is fixedDeltaTime, as in Unity.</summary>
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDeltaTime; } }
-        public static float unscaledDeltaTime { get { return unscaledFrameDeltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float time { get { return (float)scaledTime; } }
-        public static float unscaledTime { get { return (float)unscaledTimeValue; } }
         public static float realtimeSinceStartup { get { return (float)unscaledTimeValue; } }
         public static int frameCount { get; private set; }
 

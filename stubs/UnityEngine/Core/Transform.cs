@@ -17,7 +17,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
         public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
         public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
-        public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotationValue = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -44,15 +43,12 @@ namespace UnityEngine
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
-        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentValue == null) return;
             parentValue.children.Remove(this);
             parentValue.children.Insert(Mathf.Clamp(index, 0, parentValue.children.Count), this);
         }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         /// <summary>Finds a child (including inactive ones) by name or by a path of names.</summary>
         public Transform Find(string path)
@@ -103,7 +99,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
         public void Translate(Vector3 translation, Space relativeTo = Space.Self)
         {

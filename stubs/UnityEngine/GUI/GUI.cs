@@ -45,10 +45,7 @@ namespace UnityEngine
 
         public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
         public static bool Button(string text, params GUILayoutOption[] options) { return GUI.DrawButton(text); }
-        public static string TextField(string text, params GUILayoutOption[] options) { GUI.Draw("<" + text + ">"); return text; }
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void EndVertical() { }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
     }
 }

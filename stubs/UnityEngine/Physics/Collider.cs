@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         internal virtual bool TryGetSphere(out Vector3 worldCenter, out float worldRadius)
         {

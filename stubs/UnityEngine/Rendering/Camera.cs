@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
@@ -33,8 +32,6 @@ namespace UnityEngine
                 return first;
             }
         }
-
-        public void Render() { }
     }
 
     public class Light : Behaviour

@@ -47,8 +47,6 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer { }
-
     public class ParticleSystemRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer

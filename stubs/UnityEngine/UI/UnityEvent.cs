@@ -12,8 +12,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected List<Delegate> calls = new List<Delegate>();
-
-        public void RemoveAllListeners() { calls.Clear(); }
     }
 
     [Serializable]
