@@ -47,6 +47,7 @@ namespace Player
             {
                 var display = Wiring.Make<ChapterDisplay>("Chapter" + i, screen.transform);
                 Wiring.Set(display, "chapterIdentifier", i);
+                Wiring.Click(display.gameObject, display.OnClicked);
                 Label(display, "wonIcon", "WON");
                 Label(display, "lockedIcon", "LOCKED");
                 Label(display, "availableEffect", "AVAILABLE");

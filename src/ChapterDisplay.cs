@@ -1,12 +1,10 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// One chapter button of the story selection: won, locked or available icon, selection highlight.
 /// A locked chapter does not report presses.
 /// </summary>
-[RequireComponent(typeof(Button))]
 public class ChapterDisplay : MonoBehaviour
 {
     public event Action<int> OnPress = a => { };
@@ -54,11 +52,6 @@ public class ChapterDisplay : MonoBehaviour
     {
         get { return selected; }
         set { selected = value; SetActive(selectionHighlight, value); }
-    }
-
-    private void Awake()
-    {
-        GetComponent<Button>().onClick.AddListener(OnClicked);
     }
 
     public void OnClicked()
