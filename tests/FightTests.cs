@@ -143,6 +143,16 @@ public class FightTests : Game
         Assert.Equal(1, FightManager.currentRound.playerKOnumber);
     }
 
+    [Fact]
+    public void TheFoesHitReactionEndsSoTheCpuMovesAgain()
+    {
+        var gui = StartFight();
+        gui.Enemy.ReceiveHit(Jab(gui.Player));
+        Assert.True(gui.Enemy.IsReceivingHit);
+        EngineHost.Advance(1f);
+        Assert.False(gui.Enemy.IsReceivingHit);
+    }
+
     [Theory]
     [InlineData(10, false)]
     [InlineData(11, true)]

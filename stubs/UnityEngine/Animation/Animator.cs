@@ -10,7 +10,7 @@ namespace UnityEngine
         RuntimeAnimatorController controller;
         Dictionary<string, float> floats = new Dictionary<string, float>();
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        HashSet<string> triggers = new HashSet<string>();
+        List<string> triggers = new List<string>();
         Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         Dictionary<string, List<StateMachineBehaviour>> stateBehaviours = new Dictionary<string, List<StateMachineBehaviour>>();
         AnimatorStateDefinition currentState;
@@ -27,7 +27,7 @@ namespace UnityEngine
         public float GetFloat(string name) { return floats.TryGetValue(name, out var value) ? value : 0f; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out var value) && value; }
-        public void SetTrigger(string name) { triggers.Add(name); }
+        public void SetTrigger(string name) { if (!triggers.Contains(name)) triggers.Add(name); }
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
 
         AnimatorStateInfo StateInfo()
