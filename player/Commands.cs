@@ -193,6 +193,8 @@ quit";
             if (image != null && image.fillAmount < 1f) facts.Append(" fill=" + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
             var toggle = go.GetComponent<Toggle>();
             if (toggle != null) facts.Append(" on=" + toggle.isOn);
+            var renderer = go.GetComponent<MeshRenderer>();
+            if (renderer != null && renderer.sharedMaterials.Length > 0) facts.Append(" material=" + renderer.sharedMaterials[0]?.name);
             var button = go.GetComponent<Button>();
             if (button != null && !button.interactable) facts.Append(" (disabled)");
             return facts.ToString();

@@ -166,13 +166,13 @@ public class ArcadeModeCharacterPickScreen : BaseScreen {
         }
 
         // The previous portrait is released before a new one replaces it. Changing character also
-        // hides the wear panel and resets gloves and pants to 0.
+        // hides the wear panel and resets gloves and pants to the boxer's own.
         playerRealtimePortrait = boxerDefinition.CreateRealTimePortrait( 15.0f );
         playerPortrait.texture = playerRealtimePortrait.Texture;
         playerWearPanel.SetActive( false );
 
-        currentPlayerGlovesID = 0;
-        currentPlayerPantsID = 0;
+        currentPlayerGlovesID = boxerDefinition.GlovesMaterialIndex;
+        currentPlayerPantsID = boxerDefinition.PantsMaterialIndex;
     }
 
     public void OnFoeArrowButtonClicked( int direction ) {
@@ -194,8 +194,8 @@ public class ArcadeModeCharacterPickScreen : BaseScreen {
         foePortrait.texture = foeRealtimePortrait.Texture;
         foeWearPanel.SetActive( false );
 
-        currentFoeGlovesID = 0;
-        currentFoePantsID = 0;
+        currentFoeGlovesID = boxerDefinition.GlovesMaterialIndex;
+        currentFoePantsID = boxerDefinition.PantsMaterialIndex;
     }
 
     public void ShowGlovesSelectionPopup( bool isForPlayerCharacter ) {
@@ -248,6 +248,7 @@ public class ArcadeModeCharacterPickScreen : BaseScreen {
             case SkinElementType.Gloves:
                 if( editingPlayerAppearance ) {
                     currentPlayerGlovesID = selectedIdentifier;
+                    OWDataStorage.Instance.SavedData.equippedGlovesIdentifier = selectedIdentifier;
                 }
                 else {
                     currentFoeGlovesID = selectedIdentifier;
@@ -264,11 +265,17 @@ public class ArcadeModeCharacterPickScreen : BaseScreen {
             case SkinElementType.Pants:
                 if( editingPlayerAppearance ) {
                     currentPlayerPantsID = selectedIdentifier;
+                    OWDataStorage.Instance.SavedData.equippedPantsIdentifier = selectedIdentifier;
                 }
                 else {
                     currentFoePantsID = selectedIdentifier;
                 }
                 break;
+        }
+
+        // The player's pick is the career boxer's equipped wear in every mode.
+        if( editingPlayerAppearance ) {
+            OWDataStorage.Instance.Save();
         }
     }
 
@@ -305,12 +312,16 @@ public class ArcadeModeCharacterPickScreen : BaseScreen {
     }
 
     /// <summary>
-    /// Passes the current picks to FightManager through its static fields for a versus fight. The
-    /// chosen gloves and pants IDs are not passed.
+    /// Passes the current picks to FightManager through its static fields for a versus fight. Each
+    /// side gets a copy of its definition wearing the chosen gloves and pants for this fight.
     /// </summary>
     private void SetUpFight() {
-        FightManager.enemy = availableFoeCharacters[ currentFoeCharacterID ];
-        FightManager.player = availablePlayerCharacters[ currentPlayerCharacterID ];
+        FightManager.enemy = Instantiate( availableFoeCharacters[ currentFoeCharacterID ] );
+        FightManager.enemy.GlovesMaterialIndex = currentFoeGlovesID;
+        FightManager.enemy.PantsMaterialIndex = currentFoePantsID;
+        FightManager.player = Instantiate( availablePlayerCharacters[ currentPlayerCharacterID ] );
+        FightManager.player.GlovesMaterialIndex = currentPlayerGlovesID;
+        FightManager.player.PantsMaterialIndex = currentPlayerPantsID;
         FightManager.fightType = FightType.Versus;
     }
 

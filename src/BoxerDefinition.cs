@@ -67,6 +67,7 @@ public class BoxerDefinition : ScriptableObject
             }
             return glovesMaterialIndex;
         }
+        set { glovesMaterialIndex = value; }
     }
     public int PantsMaterialIndex
     {
@@ -78,6 +79,7 @@ public class BoxerDefinition : ScriptableObject
             }
             return pantsMaterialIndex;
         }
+        set { pantsMaterialIndex = value; }
     }
     public int HairMaterialIndex
     {

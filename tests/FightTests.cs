@@ -105,6 +105,35 @@ public class FightTests : Game
     }
 
     [Fact]
+    public void PickedGlovesAndPantsDressBothBoxersAndThePlayersPickIsSaved()
+    {
+        Load("MainMenu", 2f);
+        Saved.unlockedGloves = new[] { 0, 11 };
+        Saved.unlockedPants = new[] { 0, 15 };
+        ScreenManager.Instance.ShowScreen<ArcadeModeCharacterPickScreen>();
+        EngineHost.Advance(1f);
+        foreach (var button in new[] { "playerGlovesButton", "playerPantsButton", "foePantsButton" })
+        {
+            Press(Newest<ArcadeModeCharacterPickScreen>(), button);
+            Press(Newest<SkinElementPickPopup>(), "SkinElementButton(Clone)");
+            EngineHost.Advance(1f);
+        }
+        Call("ArcadeModeCharacterPickScreen", "OnContinueButtonPressed");
+        EngineHost.Advance(1f);
+        Press(Newest<StagePickScreen>(), "StageDisplay(Clone)");
+        Call("StagePickScreen", "OnContinueButtonClicked");
+        EngineHost.Advance(0.5f);
+        var instantiator = Newest<CharacterInstantiator>();
+        string Worn(Character boxer, string part) => Child(boxer, part).GetComponent<MeshRenderer>().sharedMaterials[0].name;
+        Assert.Equal("Gloves_11 Pants_15", Worn(instantiator.PlayerCharacter, "gloves") + " " + Worn(instantiator.PlayerCharacter, "pants"));
+        // The foe keeps its own gloves where nothing was picked.
+        Assert.Equal("Gloves_01 Pants_15", Worn(instantiator.FoeCharacter, "gloves") + " " + Worn(instantiator.FoeCharacter, "pants"));
+        OWDataStorage.Instance.Load();
+        Assert.Equal(11, Saved.equippedGlovesIdentifier);
+        Assert.Equal(15, Saved.equippedPantsIdentifier);
+    }
+
+    [Fact]
     public void StagePickWithoutEnergyOffersEnergyAndStays()
     {
         Load("MainMenu", 2f);
