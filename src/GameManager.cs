@@ -25,6 +25,7 @@ public sealed class GameManager : Singleton<GameManager>
     AudioMixer audioMixer = default(AudioMixer);
 
     public bool nextFight;
+    public bool timeAwayCounted;
 
     public System.Type initialMenu;
     public System.Type initialPopup;
@@ -284,7 +285,7 @@ public sealed class GameManager : Singleton<GameManager>
     }
     public IEnumerator StartEnergyRefill()
     {
-        yield return null;
+        yield return new WaitUntil(() => OWDataStorage.Instance.SavedData != null);
 
         while (true)
         {

@@ -17,7 +17,7 @@ public static class Localization
     private static MultiKeyDictionary<string, string, string> texts;
 
     /// <summary>
-    /// Kept in the saved data, so it is saved with the game and every currentLanguage check agrees.
+    /// Kept in the saved data and saved at once, so a restart keeps it and every currentLanguage check agrees.
     /// Before a save is loaded it reads as "en".
     /// </summary>
     public static string CurrentLanguage
@@ -33,6 +33,7 @@ public static class Localization
             if (savedData != null)
             {
                 savedData.currentLanguage = value;
+                OWDataStorage.Instance.Save();
             }
             OnLanguageChanged(value);
         }

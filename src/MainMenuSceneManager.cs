@@ -18,7 +18,12 @@ public class MainMenuSceneManager : MonoBehaviour
         // A cloud load answers later; guest data is there at once.
         yield return new WaitUntil(() => OWDataStorage.Instance.SavedData != null);
 
-        GameManager.Instance.StartTimeTracking();
+        // The time away is counted once a run, at the game's start; the live refill counts the rest.
+        if (!GameManager.Instance.timeAwayCounted)
+        {
+            GameManager.Instance.StartTimeTracking();
+            GameManager.Instance.timeAwayCounted = true;
+        }
         OWDataStorage.Instance.SavedData.CheckTimeForExperiencePenalty();
         OWDataStorage.Instance.Save();
 

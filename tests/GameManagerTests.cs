@@ -32,12 +32,26 @@ public class GameManagerTests : Game
     }
 
     [Fact]
-    public void LiveRefillGivesTwoEveryTenMinutes()
+    public void TimeAwayIsCountedOnceARunNotAgainOnTheNextMainMenu()
     {
+        Load("MainMenu", 2f);
+        Saved.currentEnergy = 5;
+        Saved.remainingSecondsForEnergyRefill = 500;
+        Saved.lastTimeStamp = DateTime.UtcNow.AddMinutes(-5).ToUnixMillisecs();
+        OWDataStorage.Instance.Save();
+        Load("MainMenu", 1f);
+        Assert.InRange(Saved.remainingSecondsForEnergyRefill, 498, 500);
+    }
+
+    [Fact]
+    public void LiveRefillGivesTwoEveryTenMinutesOnceTheSaveIsThere()
+    {
+        // The refill starts with the GameManager, before a cloud save has answered.
+        var manager = GameManager.Instance;
+        EngineHost.Advance(1f);
         OWDataStorage.Instance.Load();
         Saved.currentEnergy = 7;
         Saved.remainingSecondsForEnergyRefill = 600;
-        var manager = GameManager.Instance;
         EngineHost.Advance(602f, 0.5f);
         Assert.Equal(9, Saved.currentEnergy);
         EngineHost.Advance(601f, 0.5f);

@@ -67,6 +67,7 @@ public class MenuTests : Game
         Call("UpperBarDecoration", "OnLanguageButtonClicked");
         Call("LanguageSelectionPopup", "OnLanguageButtonClicked", "es");
         Assert.Equal("Menú principal", Text(Screen, "title"));
+        OWDataStorage.Instance.Load();
         Assert.Equal("es", Saved.currentLanguage);
         Assert.Equal("Sin recompensa: se saltó el vídeo.", Localization.GetStringFormatted("es", "RewardReceivedPopup.Failure",
             Localization.GetString("es", "RewardReceivedPopup.Failure.Skipped")));
