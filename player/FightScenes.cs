@@ -58,8 +58,6 @@ namespace Player
 
             var gui = Inactive<CustomBattleGUI>("CustomBattleGUI");
             gui.joystick = Wiring.Child<JoystickController>(gui.transform, "Joystick");
-            Wiring.Set(gui.joystick, "zenbetorInput", zenbetorInput);
-            Wiring.Set(gui.joystick, "handle", Wiring.Child<RectTransform>(gui.joystick.transform, "Handle"));
             var koGroup = Wiring.Child<KoGroup>(gui.transform, "KoGroup");
             koGroup.gameObject.AddComponent<Animator>();
             Wiring.Fill(koGroup);

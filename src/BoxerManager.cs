@@ -114,7 +114,7 @@ public class BoxerManager : MonoBehaviour {
   }
 
   /// <summary>
-  /// Only Android paths stored in StreamingAssets are listed. iOS paths are never read here.
+  /// Only Android paths stored in an asset bundle are listed. iOS paths are never read here.
   /// </summary>
   public IList<string> GetAllURIs() {
     var result = new List<string>(boxerSet.Count);

@@ -20,10 +20,7 @@ public class ChapterDisplay : MonoBehaviour
     [SerializeField]
     private GameObject selectionHighlight;
 
-    private bool won;
     private bool locked;
-    private bool available;
-    private bool selected;
 
     public int ChapterIdentifier
     {
@@ -32,26 +29,22 @@ public class ChapterDisplay : MonoBehaviour
 
     public bool Won
     {
-        get { return won; }
-        set { won = value; SetActive(wonIcon, value); }
+        set { SetActive(wonIcon, value); }
     }
 
     public bool Locked
     {
-        get { return locked; }
         set { locked = value; SetActive(lockedIcon, value); }
     }
 
     public bool Available
     {
-        get { return available; }
-        set { available = value; SetActive(availableEffect, value); }
+        set { SetActive(availableEffect, value); }
     }
 
     public bool Selected
     {
-        get { return selected; }
-        set { selected = value; SetActive(selectionHighlight, value); }
+        set { SetActive(selectionHighlight, value); }
     }
 
     public void OnClicked()

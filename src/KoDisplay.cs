@@ -9,15 +9,8 @@ public class KoDisplay : MonoBehaviour
     [SerializeField]
     private RectTransform handle;
 
-    private float handleNormalizedPosition;
-
     public float HandleNormalizedPosition
     {
-        get { return handleNormalizedPosition; }
-        set
-        {
-            handleNormalizedPosition = Mathf.Clamp01(value);
-            handle.SetAnchorX(handleNormalizedPosition);
-        }
+        set { handle.SetAnchorX(Mathf.Clamp01(value)); }
     }
 }

@@ -19,7 +19,6 @@ public class StageDisplay : MonoBehaviour
     private GameObject selectionHighlight;
 
     private int stageIdentifier;
-    private bool selected;
 
     public int StageIdentifier
     {
@@ -28,10 +27,8 @@ public class StageDisplay : MonoBehaviour
 
     public bool Selected
     {
-        get { return selected; }
         set
         {
-            selected = value;
             if (selectionHighlight != null)
             {
                 selectionHighlight.SetActive(value);

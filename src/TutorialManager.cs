@@ -39,10 +39,7 @@ public class TutorialManager : MonoBehaviour
 
     public void CloseCenterPanel()
     {
-        if (centerPanel != null)
-        {
-            centerPanel.SetActive(false);
-        }
+        centerPanel.SetActive(false);
     }
 
     private IEnumerator Start()

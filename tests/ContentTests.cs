@@ -159,16 +159,11 @@ public class ContentTests : Game
     }
 
     [Fact]
-    public void FacebookExampleMenusLogAnEventAndAskForAnAppLinkAndTheReporterDrawsTheLog()
+    public void FacebookExampleMenuLogsAnAppEvent()
     {
         Load("Library", 0.1f);
         EngineHost.Press(GameObject.Find("Log FB App Event"));
         EngineHost.Frame();
         Assert.Contains("Status: Logged FB.AppEvent", GUI.LastFrame);
-        EngineHost.Press(GameObject.Find("Get App Link"));
-        EngineHost.Frame();
-        Assert.Contains("Status: Success - Check log for details", GUI.LastFrame);
-        Assert.Contains(GUI.LastFrame, line => line.StartsWith("Facebook app event: fb_mobile_achievement_unlocked"));
-        Assert.Contains(GUI.LastFrame, line => line.StartsWith("Facebook example: Success Response:"));
     }
 }

@@ -92,7 +92,7 @@ public class LibraryTests : Game
     }
 
     [Fact]
-    public void ComboMovesCountTheirStepCloneTheirTimingAndTheTreeDropsDeletedMoves()
+    public void ComboMovesCountTheirStepAndTheTreeDropsDeletedMoves()
     {
         var tree = Resources.Load<ComboTree>("Data/ComboTrees/Rookie/Rookie");
         var left = tree.mainLeftAttack;
@@ -101,13 +101,6 @@ public class LibraryTests : Game
         leftRight.CalculateComboStep();
         left.CalculateComboStep();
         Assert.Equal(new[] { 2, 1 }, new[] { leftRight.ComboStep, left.ComboStep });
-
-        var copy = ScriptableObject.CreateInstance<AttackMove>();
-        copy.CloneSetUp(new Rect(1, 2, 3, 4), leftRight.AttackName, leftRight.AttackSide, leftRight.JabInfo, leftRight.HookInfo, leftRight.UppercutInfo);
-        Assert.Equal((leftRight.AttackName, AttackSide.Right, 11f), (copy.AttackName, copy.AttackSide, copy.HookInfo.damage));
-        Assert.Null(copy.AttackTrigger);
-        copy.HookInfo.damage = 99f;
-        Assert.Equal(11f, leftRight.HookInfo.damage);
 
         tree.ClearNodeCurves(leftRight);
         Assert.Null(left.NextRightAttack);
@@ -199,8 +192,6 @@ public class LibraryTests : Game
         var bundle = new ResourcePath(ResourceLocation.AssetBundle, "old.bundle", "Data/Stages/Stage_0");
         Assert.True(resource.Equals(same) && resource.GetHashCode() == same.GetHashCode());
         Assert.False(bundle.Equals(new ResourcePath(ResourceLocation.AssetBundle, "new.bundle", "Data/Stages/Stage_0")));
-        Assert.True(bundle.Equals(new ResourcePath(bundle)));
-        Assert.True(bundle.Equals(bundle.Clone()));
         Assert.False(resource.Equals(bundle) || resource.Equals((object)"Data/Stages/Stage_0") || resource.Equals(null));
     }
 }

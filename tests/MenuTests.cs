@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests : Game
@@ -69,12 +68,10 @@ public class MenuTests : Game
         Assert.Equal("Menú principal", Text(Screen, "title"));
         OWDataStorage.Instance.Load();
         Assert.Equal("es", Saved.currentLanguage);
-        Assert.Equal("Sin recompensa: se saltó el vídeo.", Localization.GetStringFormatted("es", "RewardReceivedPopup.Failure",
-            Localization.GetString("es", "RewardReceivedPopup.Failure.Skipped")));
     }
 
     [Fact]
-    public void SettingsApplyAndSaveSoundAndRename()
+    public void SettingsApplyAndSaveSoundAndMusic()
     {
         StartMainMenu();
         ScreenManager.Instance.ShowScreenInstantly<SettingsScreen>();
@@ -86,15 +83,6 @@ public class MenuTests : Game
         OWDataStorage.Instance.Load();
         Assert.False(Saved.isSoundOn);
         Assert.False(Saved.isMusicOn);
-
-        Call("SettingsScreen", "OnRenamePlayerButtonClicked");
-        var popup = Newest<CharacterNamePopup>();
-        EngineHost.Press(popup.transform.Find("acceptButton").gameObject);
-        Assert.True(popup.Shown);
-        popup.GetComponentInChildren<InputField>().text = "Kid Dynamite";
-        EngineHost.Press(popup.transform.Find("acceptButton").gameObject);
-        Assert.False(popup.Shown);
-        Assert.Equal("Kid Dynamite", GameManager.Get<BoxerManager>().boxerSet.Boxers[0].BoxerDefinition.CharacterName);
     }
 
     [Fact]

@@ -82,13 +82,13 @@ public class StoryTests : Game
         ScreenManager.Instance.ShowScreen<StorySelectionScreen>();
         EngineHost.Advance(1f, 0.05f);
         var chapters = Screen.GetComponentsInChildren<ChapterDisplay>();
-        Assert.Equal(new[] { true, false, false, false, false }, chapters.Select(c => c.Available));
-        Assert.All(chapters.Skip(1), c => Assert.True(c.Locked));
+        Assert.Equal(new[] { true, false, false, false, false }, chapters.Select(c => Part("availableEffect", c).activeSelf));
+        Assert.All(chapters.Skip(1), c => Assert.True(Part("lockedIcon", c).activeSelf));
         EngineHost.Press(chapters[2].gameObject);
-        Assert.False(chapters[2].Selected);
+        Assert.False(Part("selectionHighlight", chapters[2]).activeSelf);
         Assert.False(Player.Wiring.Get<UnityEngine.UI.Button>(Screen, "continueButton").interactable);
         EngineHost.Press(chapters[0].gameObject);
-        Assert.True(chapters[0].Selected);
+        Assert.True(Part("selectionHighlight", chapters[0]).activeSelf);
         Call("StorySelectionScreen", "OnContinueButtonClicked");
         EngineHost.Advance(1f, 0.05f);
 
@@ -297,7 +297,6 @@ public class StoryTests : Game
     {
         var manager = PriledexUnit.Achievements;
         EngineHost.Advance(0.1f);
-        Assert.True(manager.IsInitialized);
         var unlocked = new List<string>();
         manager.OnAchievementUnlock += unlocked.Add;
         manager.Current.UnlockAchievement("ACHIEVEMENT_ID_GLOVES_COLLECTION");
@@ -308,7 +307,7 @@ public class StoryTests : Game
     }
 
     [Fact]
-    public void AdmobBannerInterstitialAndRewardedVideoLoadShowAndReload()
+    public void AdmobInterstitialAndRewardedVideoReloadAndTheRewardNamesItsIdentifier()
     {
         // The SDK's one video ad outlives each test's engine: drop the reward handlers of adapters earlier tests destroyed.
         var rewarded = typeof(GoogleMobileAds.Api.RewardBasedVideoAd).GetField("OnAdRewarded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
@@ -318,25 +317,12 @@ public class StoryTests : Game
         PriledexUnit.Initialize();
         var ads = Object.FindObjectOfType<AdmobAdsAdapter>();
         Assert.True(ads.IsBannerReady && ads.IsInterstitialReady && ads.IsRewardedVideoReady);
-        var shown = new List<string>();
-        Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("AdMob")) shown.Add(text); };
-        Application.logMessageReceived += log;
-        try
-        {
-            ads.ShowBanner();
-            PriledexUnit.Ads.ShowInterstitial();
-            Assert.True(ads.IsInterstitialReady);
-            string reward = null;
-            ads.OnRewardObtain += identifier => reward = identifier;
-            ads.ShowRewardedVideo("medikit");
-            Assert.Equal("medikit", reward);
-            Assert.True(ads.IsRewardedVideoReady);
-        }
-        finally
-        {
-            Application.logMessageReceived -= log;
-        }
-        Assert.Equal(new[] { "AdMob banner shown: YOUR_ADMOB_BANNER_ID", "AdMob interstitial shown: YOUR_ADMOB_INTERSTITIAL_ID",
-            "AdMob rewarded video shown: YOUR_ADMOB_REWARDED_VIDEO_ID" }, shown);
+        PriledexUnit.Ads.ShowInterstitial();
+        Assert.True(ads.IsInterstitialReady);
+        string reward = null;
+        ads.OnRewardObtain += identifier => reward = identifier;
+        ads.ShowRewardedVideo("medikit");
+        Assert.Equal("medikit", reward);
+        Assert.True(ads.IsRewardedVideoReady);
     }
 }

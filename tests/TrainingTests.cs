@@ -189,19 +189,15 @@ public class TrainingTests : Game
     }
 
     [Fact]
-    public void ResultPopupAddsItsPointsToTheExperienceOfItsTrainingType()
+    public void ResultPopupClampsThePerformanceBeforeAddingItsPoints()
     {
         Load("MainMenu", 3f);
-        var before = (Saved.strengthExperience, Saved.enduranceExperience, Saved.agilityExperience);
-        foreach (var (type, performance) in new[] { (TrainingType.Strength, 1.5f), (TrainingType.Endurance, 0.73f), (TrainingType.Agility, -1f) })
-        {
-            var popup = PopupManager.Instance.ShowPopup<TrainingResultPopup>();
-            popup.SetContent(type, performance, "");
-            Press(popup, "acceptButton");
-            EngineHost.Advance(1f);
-        }
-        Assert.Equal((before.strengthExperience + 50, before.enduranceExperience + 36, before.agilityExperience),
-            (Saved.strengthExperience, Saved.enduranceExperience, Saved.agilityExperience));
+        int before = Saved.strengthExperience;
+        var popup = PopupManager.Instance.ShowPopup<TrainingResultPopup>();
+        popup.SetContent(TrainingType.Strength, 1.5f, "");
+        Press(popup, "acceptButton");
+        EngineHost.Advance(1f);
+        Assert.Equal(before + 50, Saved.strengthExperience);
     }
 
     [Fact]

@@ -14,22 +14,9 @@ namespace WelbeVo
 		[SerializeField]
 		private string leaderboardIdentifier = "YOUR_LEADERBOARD_ID";
 
-		private bool isInitialized;
-
-		public override bool HasOwnGUI
-		{
-			get { return true; }
-		}
-
-		public override bool IsInitialized
-		{
-			get { return isInitialized; }
-		}
-
 		public override void Initialize()
 		{
 			PlayGamesPlatform.InitializeInstance(PlayGamesClientConfiguration.DefaultConfiguration);
-			isInitialized = true;
 		}
 
 		/// <summary>

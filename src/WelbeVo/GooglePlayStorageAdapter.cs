@@ -12,16 +12,8 @@ namespace WelbeVo
 	/// </summary>
 	public class GooglePlayStorageAdapter : StorageAdapter
 	{
-		private bool isInitialized;
-
-		public override bool IsInitialized
-		{
-			get { return isInitialized; }
-		}
-
 		public override void Initialize()
 		{
-			isInitialized = true;
 		}
 
 		public void LoadWithOwnGUI<T>() where T : IStorageData

@@ -8,8 +8,6 @@ namespace WelbeVo
 	/// </summary>
 	public interface IStorageAdapter
 	{
-		bool IsInitialized { get; }
-
 		event Action<IStorageAdapter, StorageAdapterRequestResult, object> OnLoad;
 
 		event Action<IStorageAdapter, StorageAdapterRequestResult, object> OnSave;

@@ -8,10 +8,6 @@ namespace WelbeVo
 	/// </summary>
 	public abstract class LeaderboardsAdapter : MonoBehaviour
 	{
-		public abstract bool HasOwnGUI { get; }
-
-		public abstract bool IsInitialized { get; }
-
 		public abstract void Initialize();
 
 		/// <summary>

@@ -8,8 +8,6 @@ namespace WelbeVo
 	/// </summary>
 	public abstract class StorageAdapter : MonoBehaviour, IStorageAdapter
 	{
-		public abstract bool IsInitialized { get; }
-
 		public event Action<IStorageAdapter, StorageAdapterRequestResult, object> OnLoad;
 
 		public event Action<IStorageAdapter, StorageAdapterRequestResult, object> OnSave;

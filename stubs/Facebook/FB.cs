@@ -96,7 +96,7 @@ namespace Facebook.Unity
                 {
                     granted = granted.Union(AccessToken.CurrentAccessToken.Permissions).ToList();
                 }
-                AccessToken.CurrentAccessToken = new AccessToken("local-access-token", LocalUserId, DateTime.Now.AddDays(60), granted);
+                AccessToken.CurrentAccessToken = new AccessToken("local-access-token", LocalUserId, granted);
                 result = new Result(new Dictionary<string, object>
                 {
                     { "access_token", AccessToken.CurrentAccessToken.TokenString },
@@ -120,7 +120,7 @@ namespace Facebook.Unity
             if (method == HttpMethod.POST || hasForm)
             {
                 Debug.Log("Facebook: posted to " + path + (hasForm ? " with a form (photo uploaded)" : string.Empty));
-                return new Result(new Dictionary<string, object> { { "id", "1" }, { "post_id", LocalUserId + "_1" } }) { PostId = LocalUserId + "_1" };
+                return new Result(new Dictionary<string, object> { { "id", "1" }, { "post_id", LocalUserId + "_1" } });
             }
             Dictionary<string, object> profile = Profile();
             if (path.EndsWith("picture"))
@@ -157,7 +157,7 @@ namespace Facebook.Unity
 
         private static Result NoAppLink()
         {
-            return new Result(new Dictionary<string, object> { { "url", string.Empty } }) { Url = string.Empty, Extras = new Dictionary<string, object>() };
+            return new Result(new Dictionary<string, object> { { "url", string.Empty } });
         }
 
         private static void Answer<T>(FacebookDelegate<T> callback, T result) where T : IResult

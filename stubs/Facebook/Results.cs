@@ -29,23 +29,14 @@ namespace Facebook.Unity
 
     public interface IAppLinkResult : IResult
     {
-        string Url { get; }
-
-        IDictionary<string, object> Extras { get; }
-    }
-
-    public interface IShareResult : IResult
-    {
-        string PostId { get; }
     }
 
     public class AccessToken
     {
-        public AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions)
+        public AccessToken(string tokenString, string userId, IEnumerable<string> permissions)
         {
             TokenString = tokenString;
             UserId = userId;
-            ExpirationTime = expirationTime;
             Permissions = permissions;
         }
 
@@ -55,12 +46,10 @@ namespace Facebook.Unity
 
         public string UserId { get; private set; }
 
-        public DateTime ExpirationTime { get; private set; }
-
         public IEnumerable<string> Permissions { get; private set; }
     }
 
-    internal class Result : ILoginResult, IGraphResult, IAppLinkResult, IShareResult
+    internal class Result : ILoginResult, IGraphResult, IAppLinkResult
     {
         public Result(IDictionary<string, object> resultDictionary)
         {
@@ -85,11 +74,5 @@ namespace Facebook.Unity
         public AccessToken AccessToken { get; set; }
 
         public Texture2D Texture { get; set; }
-
-        public string Url { get; set; }
-
-        public IDictionary<string, object> Extras { get; set; }
-
-        public string PostId { get; set; }
     }
 }

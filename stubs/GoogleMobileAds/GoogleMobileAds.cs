@@ -1,4 +1,5 @@
-// Stand-in for the Google Mobile Ads SDK (AdMob): no ads are served; a load succeeds at once and a show opens and closes at once.
+// Stand-in for the Google Mobile Ads SDK (AdMob): no ads are served; a load succeeds at once (a loaded banner shows
+// itself) and a show opens and closes at once.
 namespace GoogleMobileAds.Api
 {
     using System;
@@ -17,19 +18,9 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
+        public static readonly AdSize Banner = new AdSize();
 
-        public static readonly AdSize SmartBanner = new AdSize(-1, -1);
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public int Width { get; private set; }
-
-        public int Height { get; private set; }
+        public static readonly AdSize SmartBanner = new AdSize();
     }
 
     public class AdRequest
@@ -49,9 +40,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-
-        public double Amount { get; set; }
     }
 
     public static class MobileAds
@@ -71,33 +59,26 @@ namespace GoogleMobileAds.Api
             this.adUnitId = adUnitId;
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public bool IsShown { get; private set; }
-
         public void LoadAd(AdRequest request)
         {
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            Show();
         }
 
         public void Show()
         {
-            IsShown = true;
             Debug.Log("AdMob banner shown: " + adUnitId);
         }
 
         public void Hide()
         {
-            IsShown = false;
         }
 
         public void Destroy()
         {
-            IsShown = false;
         }
     }
 
@@ -112,18 +93,13 @@ namespace GoogleMobileAds.Api
             this.adUnitId = adUnitId;
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-
-        public event EventHandler<EventArgs> OnAdOpening;
 
         public event EventHandler<EventArgs> OnAdClosed;
 
         public void LoadAd(AdRequest request)
         {
             isLoaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public bool IsLoaded()
@@ -135,7 +111,6 @@ namespace GoogleMobileAds.Api
         {
             isLoaded = false;
             Debug.Log("AdMob interstitial shown: " + adUnitId);
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
 
@@ -159,11 +134,7 @@ namespace GoogleMobileAds.Api
 
         public static RewardBasedVideoAd Instance { get { return instance; } }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-
-        public event EventHandler<EventArgs> OnAdOpening;
 
         public event EventHandler<Reward> OnAdRewarded;
 
@@ -173,7 +144,6 @@ namespace GoogleMobileAds.Api
         {
             this.adUnitId = adUnitId;
             isLoaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public bool IsLoaded()
@@ -185,8 +155,7 @@ namespace GoogleMobileAds.Api
         {
             isLoaded = false;
             Debug.Log("AdMob rewarded video shown: " + adUnitId);
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
-            OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+            OnAdRewarded?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -14,8 +14,6 @@ namespace GooglePlayGames
     {
         public bool authenticated { get; internal set; }
 
-        public string id { get { return "local-player"; } }
-
         public string userName { get { return "Local Player"; } }
 
         public void Authenticate(Action<bool> callback)
@@ -26,11 +24,6 @@ namespace GooglePlayGames
             {
                 callback(true);
             }
-        }
-
-        public void Authenticate(Action<bool, string> callback)
-        {
-            Authenticate(success => { if (callback != null) callback(success, string.Empty); });
         }
     }
 
@@ -57,11 +50,6 @@ namespace GooglePlayGames
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-        }
-
-        public static PlayGamesPlatform Activate()
-        {
-            return instance;
         }
 
         public bool IsAuthenticated()
@@ -122,12 +110,11 @@ namespace GooglePlayGames
 
         public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
         {
-            LeaderboardScoreData data = new LeaderboardScoreData { Id = leaderboardId, Status = IsAuthenticated() ? ResponseStatus.Success : ResponseStatus.NotAuthorized, Scores = new PlayGamesScore[0] };
+            LeaderboardScoreData data = new LeaderboardScoreData { Status = IsAuthenticated() ? ResponseStatus.Success : ResponseStatus.NotAuthorized };
             long score;
             if (data.Valid && ReadFile<Dictionary<string, long>>(ScoresFile).TryGetValue(leaderboardId, out score))
             {
-                data.PlayerScore = new PlayGamesScore { leaderboardID = leaderboardId, userID = user.id, value = score, rank = 1, date = DateTime.Now };
-                data.Scores = new[] { data.PlayerScore };
+                data.PlayerScore = new PlayGamesScore { value = score };
             }
             callback(data);
         }

@@ -16,12 +16,9 @@ namespace UnityEngine
         public AudioClip clip;
         public bool mute;
         public float volume = 1f;
-        public bool loop;
 
         public void Play() { }
         public void Stop() { }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }

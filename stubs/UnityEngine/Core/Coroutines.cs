@@ -148,30 +148,9 @@ namespace UnityEngine
     /// <summary>An operation a coroutine can wait for; subclasses override isDone.</summary>
     public class AsyncOperation : YieldInstruction
     {
-        Action<AsyncOperation> completedHandlers;
         internal bool done = true;
 
         public virtual bool isDone { get { return done; } }
         public virtual float progress { get { return isDone ? 1f : 0f; } }
-        public int priority { get; set; }
-
-        /// <summary>A handler added after completion runs at once; otherwise the frame loop raises it when isDone turns true.</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone) { value(this); return; }
-                completedHandlers += value;
-                if (!Engine.watchedOperations.Contains(this)) Engine.watchedOperations.Add(this);
-            }
-            remove { completedHandlers -= value; }
-        }
-
-        internal void RaiseCompleted()
-        {
-            var handlers = completedHandlers;
-            completedHandlers = null;
-            handlers?.Invoke(this);
-        }
     }
 }

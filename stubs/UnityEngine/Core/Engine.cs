@@ -13,7 +13,6 @@ namespace UnityEngine
         internal static readonly List<Component> components = new List<Component>();    // their components, creation order
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-        internal static readonly List<AsyncOperation> watchedOperations = new List<AsyncOperation>();
         static readonly List<Component> pendingAwake = new List<Component>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
         internal static int deferDepth, assetDepth, frameDepth, fixedSteps;
@@ -198,8 +197,6 @@ namespace UnityEngine
                 }
                 Broadcast("Update");
                 ResumeCoroutines(Coroutine.Phase.Update);
-                foreach (var operation in watchedOperations.ToArray())
-                    if (operation.isDone) { watchedOperations.Remove(operation); operation.RaiseCompleted(); }
                 Animator.StepAll(Time.deltaTime);
                 Broadcast("LateUpdate");
                 Broadcast("OnGUI");
@@ -246,7 +243,6 @@ namespace UnityEngine
             components.Clear();
             coroutines.Clear();
             destroyQueue.Clear();
-            watchedOperations.Clear();
             pendingAwake.Clear();
             deferDepth = assetDepth = frameDepth = fixedSteps = 0;
             fixedAccumulator = 0f;

@@ -9,9 +9,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
@@ -32,14 +30,13 @@ namespace UnityEngine
 
         public static int touchCount { get { return touchList.Count; } }
         public static Touch GetTouch(int index) { return touchList[index]; }
-        public static Touch[] touches { get { return touchList.ToArray(); } }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
         internal static void TouchBegin(int fingerId, Vector2 position)
         {
             touchList.RemoveAll(touch => touch.fingerId == fingerId);
-            touchList.Add(new Touch { fingerId = fingerId, position = position, phase = TouchPhase.Began, tapCount = 1 });
+            touchList.Add(new Touch { fingerId = fingerId, position = position, phase = TouchPhase.Began });
         }
 
         internal static void TouchMove(int fingerId, Vector2 position)
@@ -47,7 +44,6 @@ namespace UnityEngine
             int i = touchList.FindIndex(touch => touch.fingerId == fingerId);
             if (i < 0) return;
             var moved = touchList[i];
-            moved.deltaPosition += position - moved.position;
             moved.position = position;
             if (moved.phase != TouchPhase.Began) moved.phase = TouchPhase.Moved;
             touchList[i] = moved;
@@ -83,7 +79,6 @@ namespace UnityEngine
             {
                 var touch = touchList[i];
                 touch.phase = endAfterFrame.Remove(touch.fingerId) ? TouchPhase.Ended : TouchPhase.Stationary;
-                touch.deltaPosition = Vector2.zero;
                 touchList[i] = touch;
             }
             pressed.Clear();

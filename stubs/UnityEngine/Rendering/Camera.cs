@@ -13,25 +13,6 @@ namespace UnityEngine
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture;
-
-        // The enabled camera named "Main Camera", else the first enabled camera.
-        public static Camera main
-        {
-            get
-            {
-                Camera first = null;
-                foreach (var camera in Object.FindObjectsOfType<Camera>())
-                {
-                    if (!camera.enabled)
-                        continue;
-                    if (camera.gameObject.name == "Main Camera")
-                        return camera;
-                    if (first == null)
-                        first = camera;
-                }
-                return first;
-            }
-        }
     }
 
     public class Light : Behaviour

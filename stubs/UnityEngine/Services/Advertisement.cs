@@ -15,11 +15,6 @@ namespace UnityEngine.Advertisements
         // Not a Unity API: the result the next shows report (tests may set it).
         public static ShowResult NextResult = ShowResult.Finished;
 
-        public static bool IsReady() { return true; }
-        public static bool IsReady(string placementId) { return true; }
-
-        public static void Show(string placementId) { Show(placementId, null); }
-
         public static void Show(string placementId, ShowOptions showOptions)
         {
             Debug.Log("Advertisement.Show(" + placementId + "): " + NextResult);

@@ -4,15 +4,10 @@ using System.Linq;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok }
 
     public static class Analytics
     {
-        public static AnalyticsResult CustomEvent(string customEventName)
-        {
-            return CustomEvent(customEventName, null);
-        }
-
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             string data = eventData == null ? string.Empty : " {" + string.Join(", ", eventData.Select(pair => pair.Key + ": " + pair.Value)) + "}";

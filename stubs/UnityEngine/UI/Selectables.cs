@@ -46,22 +46,12 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool> { }
-
         [SerializeField] bool m_IsOn;
-        public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn
         {
             get { return m_IsOn; }
-            set
-            {
-                if (m_IsOn == value)
-                    return;
-                m_IsOn = value;
-                onValueChanged.Invoke(value);
-            }
+            set { m_IsOn = value; }
         }
     }
 
