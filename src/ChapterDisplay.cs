@@ -29,22 +29,22 @@ public class ChapterDisplay : MonoBehaviour
 
     public bool Won
     {
-        set { SetActive(wonIcon, value); }
+        set { wonIcon.SetActive(value); }
     }
 
     public bool Locked
     {
-        set { locked = value; SetActive(lockedIcon, value); }
+        set { locked = value; lockedIcon.SetActive(value); }
     }
 
     public bool Available
     {
-        set { SetActive(availableEffect, value); }
+        set { availableEffect.SetActive(value); }
     }
 
     public bool Selected
     {
-        set { SetActive(selectionHighlight, value); }
+        set { selectionHighlight.SetActive(value); }
     }
 
     public void OnClicked()
@@ -52,14 +52,6 @@ public class ChapterDisplay : MonoBehaviour
         if (!locked)
         {
             OnPress(chapterIdentifier);
-        }
-    }
-
-    private static void SetActive(GameObject target, bool active)
-    {
-        if (target != null)
-        {
-            target.SetActive(active);
         }
     }
 }

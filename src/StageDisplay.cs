@@ -27,13 +27,7 @@ public class StageDisplay : MonoBehaviour
 
     public bool Selected
     {
-        set
-        {
-            if (selectionHighlight != null)
-            {
-                selectionHighlight.SetActive(value);
-            }
-        }
+        set { selectionHighlight.SetActive(value); }
     }
 
     public void SetStage(int identifier)

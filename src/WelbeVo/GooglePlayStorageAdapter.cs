@@ -12,10 +12,6 @@ namespace WelbeVo
 	/// </summary>
 	public class GooglePlayStorageAdapter : StorageAdapter
 	{
-		public override void Initialize()
-		{
-		}
-
 		public void LoadWithOwnGUI<T>() where T : IStorageData
 		{
 			Select("Load game", false, (requestResult, metadata) =>

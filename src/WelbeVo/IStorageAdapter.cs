@@ -11,7 +11,5 @@ namespace WelbeVo
 		event Action<IStorageAdapter, StorageAdapterRequestResult, object> OnLoad;
 
 		event Action<IStorageAdapter, StorageAdapterRequestResult, object> OnSave;
-
-		void Initialize();
 	}
 }

@@ -12,8 +12,6 @@ namespace WelbeVo
 
 		public event Action<IStorageAdapter, StorageAdapterRequestResult, object> OnSave;
 
-		public abstract void Initialize();
-
 		protected void NotifyLoad(StorageAdapterRequestResult requestResult, object result)
 		{
 			if (this.OnLoad != null)

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace WelbeVo
 {
 	/// <summary>
-	/// Finds storage adapters on the same GameObject and initializes them.
+	/// Finds the storage adapters on the same GameObject.
 	/// </summary>
 	public class StorageManager : MonoBehaviour
 	{
@@ -14,10 +14,6 @@ namespace WelbeVo
 		public void Initialize()
 		{
 			GetComponents(storageAdapters);
-			for (int i = 0; i < storageAdapters.Count; i++)
-			{
-				storageAdapters[i].Initialize();
-			}
 		}
 
 		public T GetAdapter<T>() where T : StorageAdapter
