@@ -14,6 +14,7 @@ public class CanvasGroupSwitcher : MonoBehaviour
     private int activeIndex;
 
     private bool crossfading;
+    private int crossfadeTargetIndex;
 
     public event Action<int> OnCanvasGroupSwitched = (a) => { };
 
@@ -48,12 +49,23 @@ public class CanvasGroupSwitcher : MonoBehaviour
         SwitchToCanvasGroup(0);
     }
 
+    private void OnDisable()
+    {
+        // Deactivation stops a running crossfade, so it is finished at once here; else the flag
+        // would stay set and every later switch would be ignored.
+        if (crossfading)
+        {
+            crossfading = false;
+            SwitchToCanvasGroup(crossfadeTargetIndex);
+        }
+    }
+
     public void SwitchToCanvasGroup(int targetIndex)
     {
         // Requests are ignored during a crossfade or when the target is already active.
         if (crossfading == false && targetIndex != activeIndex)
         {
-            for (int i = 0; i < transform.childCount; i++)
+            for (int i = 0; i < childrenCanvasGroups.Count; i++)
             {
                 childrenCanvasGroups[i].alpha = (targetIndex == i) ? 1f : 0f;
                 childrenCanvasGroups[i].interactable = (targetIndex == i);
@@ -84,6 +96,7 @@ public class CanvasGroupSwitcher : MonoBehaviour
     IEnumerator CrossfadeCanvasGroup(int targetIndex, float crossfadeTime)
     {
         crossfading = true;
+        crossfadeTargetIndex = targetIndex;
         // Both groups stay non-interactive for the whole fade so no taps reach a half-visible
         // panel.
         childrenCanvasGroups[activeIndex].DisableAllInteraction();

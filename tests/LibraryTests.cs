@@ -194,4 +194,20 @@ public class LibraryTests : Game
         Assert.False(bundle.Equals(new ResourcePath(ResourceLocation.AssetBundle, "new.bundle", "Data/Stages/Stage_0")));
         Assert.False(resource.Equals(bundle) || resource.Equals((object)"Data/Stages/Stage_0") || resource.Equals(null));
     }
+
+    [Fact]
+    public void ADeactivationDuringACrossfadeFinishesTheSwitchAndLaterSwitchesWork()
+    {
+        Load("Library", 0.1f);
+        var switcher = Newest<CanvasGroupSwitcher>();
+        var panels = switcher.GetComponentsInChildren<CanvasGroup>();
+        switcher.SwitchToCanvasGroup(1, 0.5f);
+        EngineHost.Advance(0.25f);
+        switcher.gameObject.SetActive(false);
+        Assert.Equal(new[] { 0f, 1f, 0f }, panels.Select(p => p.alpha));
+        switcher.gameObject.SetActive(true);
+        switcher.SwitchToCanvasGroup(2);
+        Assert.Equal(new[] { 0f, 0f, 1f }, panels.Select(p => p.alpha));
+        Assert.True(panels[2].interactable);
+    }
 }
