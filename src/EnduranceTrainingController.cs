@@ -63,7 +63,9 @@ public class EnduranceTrainingController : TrainingController
 
         float tapSpeed = elapsedSeconds > 0f ? totalTaps / elapsedSeconds : 0f;
         averageTapSpeedText.text = tapSpeed.ToString("0.0");
-        if (tapSpeed > bestTapSpeed)
+        // The best rate counts only from the first second on, so an early tap over a tiny elapsed
+        // time does not record a rate never kept up.
+        if (elapsedSeconds >= 1f && tapSpeed > bestTapSpeed)
         {
             bestTapSpeed = tapSpeed;
         }

@@ -111,7 +111,7 @@ public class RunningSceneManager : MonoBehaviour
             , cpuIcon1.anchoredPosition.y);
         newValue = Mathf.InverseLerp(0, 15, 12);
         cpuIcon2.anchoredPosition = new Vector2(Mathf.Lerp(leftMargin.anchoredPosition.x, rightMargin.anchoredPosition.x, newValue)
-            , cpuIcon1.anchoredPosition.y);
+            , cpuIcon2.anchoredPosition.y);
     }
 
     private void SetPlayerIconPosition()
@@ -275,8 +275,9 @@ public class RunningSceneManager : MonoBehaviour
     private void CheckAverageTaps()
     {
         // Average over all rounds so far. For example, in round 2 at 4 s with 140 taps: 140 / (4 +
-        // 10) = 10 tps, which rates Medium.
-        totalAverageTaps = totaltaps / (elapsedTime + (10 * (trainStep - 1)));
+        // 10) = 10 tps, which rates Medium. Before any time has run it is 0.
+        float seconds = elapsedTime + (10 * (trainStep - 1));
+        totalAverageTaps = seconds > 0f ? totaltaps / seconds : 0f;
         totalAverageTapsValue.text = totalAverageTaps.ToString("0.0") + " tps";
 
         // At 12 or more: High, animation speed 1.5. From 10 up to 12: Medium, 1.1. Below 10: Low,

@@ -189,6 +189,17 @@ public class TrainingTests : Game
     }
 
     [Fact]
+    public void EnduranceBestTapSpeedIgnoresAnEarlyTapOverATinyTime()
+    {
+        Train(TrainingType.Endurance);
+        var drill = Newest<EnduranceTrainingController>();
+        EngineHost.Press(drill.transform.Find("StartButton").gameObject);
+        Tap();
+        EngineHost.Advance(21f);
+        Assert.Equal("1.0", Text(drill, "bestTapSpeedText"));
+    }
+
+    [Fact]
     public void ResultPopupClampsThePerformanceBeforeAddingItsPoints()
     {
         Load("MainMenu", 3f);
