@@ -17,8 +17,7 @@ public class StagePickScreen : BaseScreen
     readonly List<StageDisplay> stageDisplays = new List<StageDisplay>();
 
     /// <summary>
-    /// int.MinValue marks "nothing selected yet"; Continue does not check it, so it is passed to
-    /// GetGameStage as is.
+    /// int.MinValue marks "nothing selected yet"; Continue sets up no fight while it is left.
     /// </summary>
     int selectedStageIdentifier = int.MinValue;
 
@@ -77,9 +76,12 @@ public class StagePickScreen : BaseScreen
     public void OnContinueButtonClicked()
     {
         // Energy must be above zero; otherwise only the energy popup is shown and no fight is set
-        // up.
+        // up. With energy, the press does nothing until a stage is picked.
         if (OWDataStorage.Instance.SavedData.currentEnergy > 0)
         {
+            if (selectedStageIdentifier == int.MinValue)
+                return;
+
             // Set up fight
             SetUpFight();
 

@@ -320,4 +320,16 @@ public class FightTests : Game
         }
         Assert.True(Distance() > 1.2f);
     }
+
+    [Fact]
+    public void StagePickContinueWaitsForAPickedStage()
+    {
+        Load("MainMenu", 2f);
+        ScreenManager.Instance.ShowScreen<StagePickScreen>();
+        EngineHost.Advance(1f);
+        Call("StagePickScreen", "OnContinueButtonClicked");
+        EngineHost.Advance(0.5f);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(10, Saved.currentEnergy);
+    }
 }
