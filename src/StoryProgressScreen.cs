@@ -160,8 +160,8 @@ public class StoryProgressScreen : BaseScreen
         // Get access to the stored data
         var storedData = OWDataStorage.Instance.SavedData;
 
-        // Full health here means exactly 100, but MaximumHealth can be above 100.
-        if(storedData.storyHealth == 100)
+        // Full health is MaximumHealth, which endurance raises above 100.
+        if(storedData.storyHealth == MaximumHealth())
         {
             Debug.Log("Ya estas lleno de vida Popup!");
         }
@@ -172,16 +172,16 @@ public class StoryProgressScreen : BaseScreen
             medikitPopup.SetAsMedikit();
         }
 
-        if(storedData.storyHealth < 100 && storedData.currentMedikits != 0)
+        if(storedData.storyHealth < MaximumHealth() && storedData.currentMedikits != 0)
         {
             storedData.currentMedikits --;
-            // One medikit adds 25 health, then the value is clamped to 100, e.g. 90 becomes 100,
-            // not 115.
+            // One medikit adds 25 health, then the value is clamped to MaximumHealth, e.g. 110
+            // becomes 125, not 135, at maximum 125.
             storedData.storyHealth += 25; //Medikit Amount
 
-            if(storedData.storyHealth > 100)
+            if(storedData.storyHealth > MaximumHealth())
             {
-                storedData.storyHealth = 100;
+                storedData.storyHealth = MaximumHealth();
             }
 
             //Character Panel Info

@@ -181,9 +181,9 @@ public class SurvivalProgressScreen : BaseScreen
         //Random Championship level based on the round Number, but with a maximum range of 1 up and 1 down of where you are at the moment
         int minimumChampionship = storedData.survivalCombatIndex == 0 ? 0 : storedData.survivalCombatIndex - 1; 
         // Random.Range with ints excludes the maximum, e.g. at round index 3 the level is drawn
-        // from 2..4; from index 10 on the range is 9..8.
+        // from 2..4; from index 9 on the minimum is held at the capped maximum's 8.
         int maximumChampionship = storedData.survivalCombatIndex > 9 ? 9 : storedData.survivalCombatIndex + 2; //Plus 2 because Random.Range doesn't take the highest value included
-        int randomChampionship = Random.Range(minimumChampionship, maximumChampionship);
+        int randomChampionship = Random.Range(Mathf.Min(minimumChampionship, maximumChampionship - 1), maximumChampionship);
         fight.championshipLevel = randomChampionship;
 
         //Set stage to the current round number

@@ -171,6 +171,32 @@ public class StoryTests : Game
     }
 
     [Fact]
+    public void AMedikitHealsUpToTheMaximumEnduranceGivesAndLateSurvivalFoesStayAtTheTopLevel()
+    {
+        NewSave();
+        Saved.survivalCombatIndex = 12;
+        OWDataStorage.Instance.Save();
+        Load("MainMenu", 2f);
+        ScreenManager.Instance.ShowScreen<SurvivalProgressScreen>();
+        EngineHost.Advance(1f, 0.05f);
+        var stars = Player.Wiring.Get<Transform>(Screen.GetComponentsInChildren<SurvivalOpponentDisplay>()[0], "starHolder");
+        Assert.Equal(8, stars.Cast<Transform>().Count(star => star.gameObject.activeSelf));
+
+        ScreenManager.Instance.ShowScreen<StoryProgressScreen>();
+        EngineHost.Advance(1f, 0.05f);
+        Saved.enduranceExperience = 25;
+        Assert.Equal(125, Call("StoryProgressScreen", "MaximumHealth"));
+        Saved.storyCombatIndex = 1;
+        Saved.storyHealth = 90;
+        Saved.currentMedikits = 3;
+        Call("StoryProgressScreen", "OnUseMedikitButtonClicked");
+        Assert.Equal(115, Saved.storyHealth);
+        Call("StoryProgressScreen", "OnUseMedikitButtonClicked");
+        Call("StoryProgressScreen", "OnUseMedikitButtonClicked");
+        Assert.Equal((125, 1), (Saved.storyHealth, Saved.currentMedikits));
+    }
+
+    [Fact]
     public void AnInterstitialShowsBeforeAFightAndTheUpperBarAndSettingsShowAchievementsAndScores()
     {
         NewSave();
