@@ -96,8 +96,9 @@ public class CsvRow : IEnumerable<string>
                 joinedItem = joinedItem.Substring(1);
             }
 
-            // Checked after the start test, so "x" opens and closes in the same piece.
-            if(itemHasQuotes && item.EndsWith("\""))
+            // Checked after the start test on what is left, so "x" opens and closes in the same
+            // piece and a lone opening quote does not close itself.
+            if(itemHasQuotes && joinedItem.EndsWith("\""))
             {
                 // End of item quote
                 itemHasQuotes = false;
@@ -110,6 +111,12 @@ public class CsvRow : IEnumerable<string>
                 itemList.Add(joinedItem);
                 joinedItem = string.Empty;
             }
+        }
+
+        // A quoted item never closed keeps the text gathered up to the end of the line.
+        if(itemHasQuotes)
+        {
+            itemList.Add(joinedItem);
         }
     }
 

@@ -15,7 +15,11 @@ public class ReassignSader : MonoBehaviour
             Material[] materials = meshRenderer.sharedMaterials;
             foreach (Material material in materials)
             {
-                material.shader = Shader.Find(material.shader.name);
+                // An empty material slot is skipped, as for particle renderers below.
+                if (material != null && material.shader != null)
+                {
+                    material.shader = Shader.Find(material.shader.name);
+                }
             }
         }
         SpriteRenderer[] spriteRenderers = GetComponentsInChildren<SpriteRenderer>();
@@ -24,7 +28,11 @@ public class ReassignSader : MonoBehaviour
             Material[] materials = spriteRenderer.sharedMaterials;
             foreach (Material material in materials)
             {
-                material.shader = Shader.Find(material.shader.name);
+                // An empty material slot is skipped, as for particle renderers below.
+                if (material != null && material.shader != null)
+                {
+                    material.shader = Shader.Find(material.shader.name);
+                }
             }
         }
         ParticleSystemRenderer[] psRenderers = GetComponentsInChildren<ParticleSystemRenderer>();

@@ -58,10 +58,10 @@ public class ResourcePath : ICloneable, IEquatable<ResourcePath>
 
     public override int GetHashCode()
     {
-        // Throws if bundleUri or assetName is null, for example after the two-argument constructor
-        // with AssetBundle.
+        // A null bundleUri, as the two-argument constructor leaves it, hashes as 0. Throws if
+        // assetName is null.
         if (location == ResourceLocation.AssetBundle)
-            return bundleUri.GetHashCode() ^ assetName.GetHashCode();
+            return (bundleUri == null ? 0 : bundleUri.GetHashCode()) ^ assetName.GetHashCode();
         return assetName.GetHashCode();
     }
 

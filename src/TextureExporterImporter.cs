@@ -54,8 +54,8 @@ public class TextureExporterImporter : MonoBehaviour
 	public string path;
 
 	/// <summary>
-	/// Holds only the material built in the last loop pass, so parameter and render queue changes
-	/// touch that one alone.
+	/// Holds the material built in the last loop pass (after Awake, the renderer's last material), so
+	/// SaveParameters and ChangeRenderQueue touch that one alone.
 	/// </summary>
 	private Material mat;
 
@@ -73,7 +73,12 @@ public class TextureExporterImporter : MonoBehaviour
 	{
 		// Must run before LoadParameters, which does nothing until mat has been created here.
 		SetMyLightMapData();
-		LoadParameters();
+		// Every material built gets the saved parameters and queue, not only the last one.
+		foreach (Material material in myMeshRenderer.sharedMaterials)
+		{
+			mat = material;
+			LoadParameters();
+		}
 		if (mat != null)
 		{
 			if (renderQueue)
@@ -145,9 +150,9 @@ public class TextureExporterImporter : MonoBehaviour
 			mat.mainTexture = mainTexture[i];
 			if (myLightMap == null)
 			{
-				// Used only when no lightmap was assigned or captured. This fallback name includes
-				// the extension.
-				myLightMap = (Texture)Resources.Load(path + fileNameA + myLightMapID + fileNameB + extension, typeof(Texture));
+				// Used only when no lightmap was assigned or captured. Resources paths carry no
+				// extension.
+				myLightMap = (Texture)Resources.Load(path + fileNameA + myLightMapID + fileNameB, typeof(Texture));
 			}
 			if (mat.HasProperty("_EmissionTex"))
 			{
@@ -175,7 +180,7 @@ public class TextureExporterImporter : MonoBehaviour
 			if (mat.HasProperty("_ShadowOffset"))
 			{
 				// Defaults for every new material. In Awake, LoadParameters then overwrites them
-				// on the last material only.
+				// on each material.
 				mat.SetFloat("_ShadowOffset", 0.4f);
 			}
 			if (mat.HasProperty("_ShadowPower"))

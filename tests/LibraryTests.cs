@@ -194,4 +194,46 @@ public class LibraryTests : Game
         Assert.False(bundle.Equals(new ResourcePath(ResourceLocation.AssetBundle, "new.bundle", "Data/Stages/Stage_0")));
         Assert.False(resource.Equals(bundle) || resource.Equals((object)"Data/Stages/Stage_0") || resource.Equals(null));
     }
+
+    [Fact]
+    public void CsvRowKeepsAQuotedItemThatBeginsWithTheSeparator()
+    {
+        Assert.Equal(new[] { "a", ",b", "c" }, new CsvRow("a,\",b\",c"));
+    }
+
+    [Fact]
+    public void ObservedCollectionsReportIndexerSetsAndReadARangeOnce()
+    {
+        var dictionary = new ObservedDictionary<string, int>();
+        var changes = new List<DictionaryChanges<string, int>>();
+        dictionary.OnDictionaryChanged += changes.Add;
+        dictionary["a"] = 1;
+        dictionary["a"] = 2;
+        dictionary["a"] = 2;
+        Assert.Equal(2, changes.Count);
+        Assert.Empty(changes[0].RemovedItems);
+        Assert.Equal(new KeyValuePair<string, int>("a", 2), changes[1].AddedItems.Single());
+        Assert.Equal(new KeyValuePair<string, int>("a", 1), changes[1].RemovedItems.Single());
+
+        var list = new ObservedList<object>();
+        IList<object> added = null;
+        list.OnListChanged += change => added = change.AddedItems;
+        list.AddRange(Enumerable.Range(0, 2).Select(i => new object()));
+        Assert.Equal(list, added);
+    }
+
+    [Fact]
+    public void ShaderReassignmentSkipsEmptyMaterialSlots()
+    {
+        var bundledShader = Object.Instantiate(Shader.Find("Standard"));
+        bundledShader.name = "Standard";
+        var ring = new GameObject("Ring");
+        ring.SetActive(false);
+        var materials = new[] { new Material(bundledShader), new Material(bundledShader) };
+        Player.Wiring.Child<MeshRenderer>(ring.transform, "Mesh").sharedMaterials = new[] { null, materials[0] };
+        Player.Wiring.Child<SpriteRenderer>(ring.transform, "Sprite").sharedMaterials = new[] { null, materials[1] };
+        ring.AddComponent<ReassignSader>();
+        ring.SetActive(true);
+        Assert.All(materials, material => Assert.Same(Shader.Find("Standard"), material.shader));
+    }
 }

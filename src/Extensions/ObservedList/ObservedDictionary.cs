@@ -52,8 +52,20 @@ namespace Extensions.ObservedList
 			get {
 				return currentDictionary[key];
 			}
+			// A new key is reported as an Insertion; replacing a value is reported as an Insertion
+			// carrying the new pair as added and the old one as removed, as ObservedList does.
 			set {
+				TValue oldValue;
+				bool replaced = currentDictionary.TryGetValue(key, out oldValue);
 				currentDictionary[key] = value;
+
+				// Storing an equal value raises nothing.
+				if (!replaced || !Equals(oldValue, value)) {
+					OnDictionaryChanged(new DictionaryChanges<TKey, TValue>(DictionaryChangeType.Insertion,
+						new List<KeyValuePair<TKey, TValue>> { new KeyValuePair<TKey, TValue>(key, value) },
+						replaced ? new List<KeyValuePair<TKey, TValue>> { new KeyValuePair<TKey, TValue>(key, oldValue) }
+							: new List<KeyValuePair<TKey, TValue>>()));
+				}
 			}
 		}
 

@@ -89,13 +89,15 @@ namespace Extensions.ObservedList
 
 		public void AddRange(IEnumerable<T> collection)
 		{
-			foreach (T item in collection) {
+			// The sequence is read once, so the event carries the very items stored.
+			var addedItems = new List<T>(collection);
+			foreach (T item in addedItems) {
 				currentList.Add(item);
 			}
 
 			// One event covers the whole batch and is raised after every item is in the list.
 			OnListChanged(new ListChanges<T>(ListChangeType.Insertion,
-				new List<T>(collection), new List<T>()));
+				addedItems, new List<T>()));
 		}
 
 		public T[] ToArray()
