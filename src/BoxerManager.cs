@@ -140,11 +140,12 @@ public class BoxerManager : MonoBehaviour {
   }
 
   /// <summary>
-  /// Always loads the Android path. An unknown id throws before any request is queued.
+  /// Loads the iOS path on an iOS device, else the Android path. An unknown id throws before any
+  /// request is queued.
   /// </summary>
   public void RequestCharacterDefinition(int characterId) {
     var character = GetBoxer(characterId);
-    var path = character.AndroidDefinitionPath;
+    var path = Application.platform == RuntimePlatform.IPhonePlayer ? character.IosDefinitionPath : character.AndroidDefinitionPath;
 
     var assetManager = GameManager.Get<DynamicAssetManager>();
 

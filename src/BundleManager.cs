@@ -95,6 +95,9 @@ public class BundleManager : MonoBehaviour
             GameManager.Get<BoxerManager>().OnBoxerDownloadError -= this.OnBoxerLoadError;
             GameManager.Get<StageManager>().OnStageLoadFail -= this.OnStageLoadError;
             GameManager.Get<TrainingStageManager>().OnStageLoadFail -= this.OnStageLoadError;
+
+            GameManager.Get<DynamicAssetManager>().OnBundleCachingSuccess -= this.OnBundleCachingSuccess;
+            GameManager.Get<DynamicAssetManager>().OnBundleCachingError -= this.OnBundleCachingError;
         }
     }
 
@@ -116,9 +119,11 @@ public class BundleManager : MonoBehaviour
         this.isError = false;
         this.isRunning = true;
 
-        // These handlers are added on every run and never removed, so repeated runs stack
-        // duplicate subscriptions. The request-id check keeps the extra calls harmless.
+        // A handler left from an earlier run is removed first, so repeated runs keep one
+        // subscription; OnDestroy removes it.
         DynamicAssetManager dynamicAssetManager = GameManager.Get<DynamicAssetManager>();
+        dynamicAssetManager.OnBundleCachingSuccess -= this.OnBundleCachingSuccess;
+        dynamicAssetManager.OnBundleCachingError -= this.OnBundleCachingError;
         dynamicAssetManager.OnBundleCachingSuccess += this.OnBundleCachingSuccess;
         dynamicAssetManager.OnBundleCachingError += this.OnBundleCachingError;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using Extensions.System;
 using UnityEngine;
@@ -111,11 +112,13 @@ public class DynamicAssetManager : MonoBehaviour
                 // The file is written only after a complete, error-free download, so a failed
                 // download leaves no partial file that IsBundleCached would later accept.
                 File.WriteAllBytes(bundleFilePath, www.bytes);
+                www.Dispose();
                 OnBundleCachingSuccess(id);
             }
             else
             {
                 var message = $"[DynamicAssetManager] The bundle at uri '{bundleUri}' was not cached. Error message: {www.error}";
+                www.Dispose();
                 OnBundleCachingError(id, message);
                 Debug.LogWarning(message);
                 yield break;
@@ -143,15 +146,22 @@ public class DynamicAssetManager : MonoBehaviour
             if (string.IsNullOrEmpty(www.error))
             {
                 File.WriteAllBytes(bundleFilePath, www.bytes);
+                www.Dispose();
             }
             else
             {
                 var message = $"[DynamicAssetManager] The asset '{assetName}' from bundle at uri '{bundleUri}' was not loaded. Error message: {www.error}";
+                www.Dispose();
                 OnAssetLoadError(id, message);
                 Debug.LogWarning(message);
                 yield break;
             }
         }
+        // A bundle cannot be loaded twice at once, so a load of the same uri waits until the one
+        // before it has unloaded the bundle.
+        while (loadingBundleUris.Contains(bundleUri))
+            yield return null;
+        loadingBundleUris.Add(bundleUri);
         // The path is recomputed from the uri and matches the one written above.
         var bundleLoadRequest = AssetBundle.LoadFromFileAsync(Path.Combine(CacheFolder, bundleUri.MD5AsString()));
         yield return bundleLoadRequest;
@@ -180,6 +190,7 @@ public class DynamicAssetManager : MonoBehaviour
             OnAssetLoadError(id, message);
             Debug.LogWarning(message);
         }
+        loadingBundleUris.Remove(bundleUri);
     }
 
     private IEnumerator StartLoadingResourceAsync<T>(string assetName, int id) where T : Object
@@ -203,6 +214,8 @@ public class DynamicAssetManager : MonoBehaviour
             Debug.LogWarning(message);
         }
     }
+
+    private readonly HashSet<string> loadingBundleUris = new HashSet<string>();
 
     private string CacheFolder
     {

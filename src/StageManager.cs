@@ -98,7 +98,7 @@ public class StageManager : MonoBehaviour
 
             if (stage != null)
             {
-                var requestId = GameManager.Get<DynamicAssetManager>().LoadAssetAsync<StageInfo>(stage.AndroidDefinitionPath);
+                var requestId = GameManager.Get<DynamicAssetManager>().LoadAssetAsync<StageInfo>(Application.platform == RuntimePlatform.IPhonePlayer ? stage.IosDefinitionPath : stage.AndroidDefinitionPath);
                 // Requesting again before completion starts another load with its own request id.
                 stageRequests.Add(Tuple.Create(identifier, requestId));
             }

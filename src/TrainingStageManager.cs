@@ -97,7 +97,7 @@ public class TrainingStageManager : MonoBehaviour
 
             if (stage != null)
             {
-                var requestId = GameManager.Get<DynamicAssetManager>().LoadAssetAsync<StageInfo>(stage.AndroidDefinitionPath);
+                var requestId = GameManager.Get<DynamicAssetManager>().LoadAssetAsync<StageInfo>(Application.platform == RuntimePlatform.IPhonePlayer ? stage.IosDefinitionPath : stage.AndroidDefinitionPath);
                 // Pairs the stage identifier with the request id so the result can be matched
                 // later.
                 stageRequests.Add(Tuple.Create(identifier, requestId));

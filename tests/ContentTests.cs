@@ -166,4 +166,19 @@ public class ContentTests : Game
         EngineHost.Frame();
         Assert.Contains("Status: Logged FB.AppEvent", GUI.LastFrame);
     }
+
+    [Fact]
+    public void TwoLoadsFromOneBundleAtOnceBothGetTheirAsset()
+    {
+        var zipFile = Path.Combine(SaveFolder, "stage5.bundle");
+        var uri = new Uri(zipFile).AbsoluteUri;
+        StageInBundle(uri, zipFile);
+        Assert.IsType<StageInfo>(Answer(a => a.LoadAssetFromBundleAsync<StageInfo>(uri, "Stage_5")));
+        var answers = new Dictionary<int, object>();
+        Assets.OnAssetLoadSuccess += (id, asset) => answers[id] = asset;
+        Assets.OnAssetLoadError += (id, message) => answers[id] = message;
+        var ids = new[] { Assets.LoadAssetFromBundleAsync<StageInfo>(uri, "Stage_5"), Assets.LoadAssetFromBundleAsync<StageInfo>(uri, "Stage_5") };
+        Until(() => ids.All(answers.ContainsKey));
+        Assert.All(ids, id => Assert.IsType<StageInfo>(answers[id]));
+    }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: AssetBundle; a bundle file is a zip whose entries are asset files
 // in the forms Resources reads (.json -> populated Object, text file -> TextAsset, other -> blank
-// instance; a GameObject/Component asset is the prefab registered under its name).
+// instance; a GameObject/Component asset is the prefab registered under its name). As in Unity, a file
+// cannot be loaded again until the bundle loaded from it is unloaded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +14,9 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         static readonly string[] textExtensions = { ".txt", ".csv", ".json", ".xml", ".bytes" };
+        static readonly HashSet<string> loadedFiles = new HashSet<string>();
         Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+        string file;
 
         protected AssetBundle() { }
 
@@ -24,9 +27,14 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
+            if (loadedFiles.Contains(Path.GetFullPath(path)))
+            {
+                Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
+                return null;
+            }
             try
             {
-                var bundle = new AssetBundle { name = Path.GetFileName(path) };
+                var bundle = new AssetBundle { name = Path.GetFileName(path), file = Path.GetFullPath(path) };
                 using (var archive = ZipFile.OpenRead(path))
                     foreach (var entry in archive.Entries)
                     {
@@ -39,6 +47,7 @@ namespace UnityEngine
                             bundle.entries[entry.FullName] = memory.ToArray();
                         }
                     }
+                loadedFiles.Add(bundle.file);
                 return bundle;
             }
             catch (InvalidDataException)
@@ -79,7 +88,7 @@ namespace UnityEngine
             return asset;
         }
 
-        public void Unload(bool unloadAllLoadedObjects) { entries.Clear(); }
+        public void Unload(bool unloadAllLoadedObjects) { entries.Clear(); loadedFiles.Remove(file); }
 
         string FindEntry(string name)
         {
