@@ -23,6 +23,7 @@ public class AttackBehaviour : MonoBehaviour
     private AttackMove defaultLeftAttack = null;
     private AttackMove defaultRightAttack = null;
     private AttackMove lastUsedSkill = null;
+    private Coroutine attackCoroutine = null;
 
     //============================================================================================================//
 
@@ -121,7 +122,12 @@ public class AttackBehaviour : MonoBehaviour
         if (!isAttackInProgress && character.Stamina.CurrentStamina >= skill.CurrentAttackType.staminaCost)
         {
             isAttackInProgress = true;
-            StartCoroutine(Attack(skill));
+            // An earlier attack still waiting out its combo window is stopped and its reset to the
+            // main attacks done now, so the reset cannot wipe this attack's follow-up moves later.
+            if (attackCoroutine != null)
+                StopCoroutine(attackCoroutine);
+            RestoreDefaultAttacks();
+            attackCoroutine = StartCoroutine(Attack(skill));
         }
     }
 
@@ -157,7 +163,8 @@ public class AttackBehaviour : MonoBehaviour
         // A skill with no follow-up on one side keeps that side's current attack.
         SetNewComboAttacks(skill);
         yield return new WaitForSeconds(comboLinkTime);
-        // Once comboTime has passed, both sides go back to the combo tree's main attacks.
+        // Once comboTime has passed with no newer attack, both sides go back to the combo tree's
+        // main attacks.
         RestoreDefaultAttacks();
         comboAvailable = false;
     }

@@ -172,7 +172,7 @@ public class Character : MonoBehaviour
         CheckAttackTypeForTutorial(attack);
 
         // Only unblocked hits add to the knockout damage. A blocked hit costs whatever block.Block
-        // returns, but it never leads to a knockdown.
+        // returns and plays the hit reaction, but it never leads to a knockdown.
         if (!isBlocking)
         {
             float damageTaken = attack.CurrentAttackType.damage + enemy.characterInfo.Strength;
@@ -210,7 +210,7 @@ public class Character : MonoBehaviour
                     break;
             }
 
-            if (currentKnockoutDamage < knockoutDamageThreshold + diff)
+            if (isBlocking || currentKnockoutDamage < knockoutDamageThreshold + diff)
             {
                 characterAnimator.OnGetHittedStart();
             }

@@ -225,6 +225,33 @@ public class FightTests : Game
     }
 
     [Fact]
+    public void HitsTakenWhileDownDoNotLetALaterBlockedHitKnockDown()
+    {
+        var gui = StartFight();
+        var player = gui.Player;
+        player.ForceKO();
+        for (int hit = 0; hit < 7; hit++) player.ReceiveHit(Jab(gui.Enemy));
+        for (int tap = 0; tap < 6; tap++) Press(gui, "PlayerKO");
+        EngineHost.Frame();
+        Assert.False(player.IsKO);
+        Newest<PlayerInputs>().SendBlockStartInput();
+        player.ReceiveHit(Jab(gui.Enemy));
+        Assert.False(player.IsKO);
+    }
+
+    [Fact]
+    public void AComboKeepsItsFollowUpsAfterTheEarlierAttacksWindowCloses()
+    {
+        var gui = StartFight();
+        Newest<PlayerInputs>().SendAttackInput(AttackSide.Right, AttackType.Jab);
+        EngineHost.Advance(0.3f);
+        Newest<PlayerInputs>().SendAttackInput(AttackSide.Left, AttackType.Jab);
+        // The first jab's combo window ends at 0.69 s, the second's at 0.99 s.
+        EngineHost.Advance(0.45f);
+        Assert.Equal(3, gui.Player.Attack.CurrentRightAttack.ComboStep);
+    }
+
+    [Fact]
     public void GesturesAndKeysBecomeAttacksBlocksDodgesAndMoves()
     {
         var gui = StartFight();
