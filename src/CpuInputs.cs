@@ -80,6 +80,8 @@ public class CPUInputs : BaseInputs
     private float currentVerticalSpeed;
     private float currentVerticalDelta;
     private float targetVerticalSpeed;
+    private Coroutine blockSequence;
+    private Coroutine dodgeSequence;
 
     private void Start()
     {
@@ -137,8 +139,10 @@ public class CPUInputs : BaseInputs
     public void StopCpu()
     {
         isCpuActive = false;
-        // This also stops any block or dodge coroutine in flight, so its end input is never sent.
+        // This also stops any block or dodge coroutine in flight, so a block it holds is ended here.
         StopAllCoroutines();
+        if (controlledCharacter.IsBlocking)
+            SendBlockEndInput();
     }
 
     private void CheckAndIssueCommand()
@@ -195,12 +199,17 @@ public class CPUInputs : BaseInputs
             if (Chance(blockWeight))
             {
                 // The Gaussian is unbounded, so the hold time can exceed timeBetweenActions or go
-                // negative; a non-positive wait ends the block on the next frame.
-                StartCoroutine(BlockSequence(timeBetweenActions - NextGaussianRanged(0, timeBetweenActions * 0.5f)));
+                // negative; a non-positive wait ends the block on the next frame. A hold still
+                // running is replaced, so its end input cannot cut the new hold short.
+                if (blockSequence != null)
+                    StopCoroutine(blockSequence);
+                blockSequence = StartCoroutine(BlockSequence(timeBetweenActions - NextGaussianRanged(0, timeBetweenActions * 0.5f)));
             }
             else
             {
-                StartCoroutine(DodgeSequence(timeBetweenActions - NextGaussianRanged(0, timeBetweenActions * 0.5f)));
+                if (dodgeSequence != null)
+                    StopCoroutine(dodgeSequence);
+                dodgeSequence = StartCoroutine(DodgeSequence(timeBetweenActions - NextGaussianRanged(0, timeBetweenActions * 0.5f)));
             }
         }
         else if (distance == DistanceLevel.Medium)
@@ -377,10 +386,11 @@ public class CPUInputs : BaseInputs
     /// <param name="mu"> Mean </param>
     private static float NextGaussian(float mu = 0, float sigma = 1)
     {
-        var u1 = Random.value;
+        // u1 is kept above 0, where Log would return -infinity and the result be infinite.
+        var u1 = Random.Range(float.Epsilon, 1f);
         var u2 = Random.value;
 
-        // Box-Muller transform; u1 of 0 makes Log return -infinity and the result infinite.
+        // Box-Muller transform.
         var r = Mathf.Sqrt(-2 * Mathf.Log(u1)) * Mathf.Sin(2 * Mathf.PI * u2);
 
         return mu + sigma * r;
@@ -400,18 +410,18 @@ public class CPUInputs : BaseInputs
     {
         isCpuActive = true;
 
-        var time = 0f;
+        var time = Time.time;
         while (isCpuActive)
         {
-            CheckAndIssueCommand();
+            // A disabled CPU issues no commands; the loop goes on, so it acts again once enabled.
+            if (enabled)
+                CheckAndIssueCommand();
 
-            // Only the frame time is added, not the wait, so the stance changes after several
-            // ticks rather than after timeBetweenStateChange seconds.
-            time += Time.deltaTime;
-
-            if(time > timeBetweenStateChange)
+            // time holds when the stance was last picked, so a new pick comes once
+            // timeBetweenStateChange seconds have passed, however many ticks that takes.
+            if(Time.time - time > timeBetweenStateChange)
             {
-                time = 0;
+                time = Time.time;
                 CheckAndChangeStance();
             }
 

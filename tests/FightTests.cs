@@ -316,7 +316,7 @@ public class FightTests : Game
         cpu.aggresivityLevel = 5f;
         cpu.stubbornness = 1f;
         cpu.competitiveness = 0f;
-        // The first stance change comes after about 18 actions; from then on the rested CPU attacks.
+        // The first stance change comes after timeBetweenStateChange; from then on the rested CPU attacks.
         for (int i = 0; i < 140; i++)
         {
             gui.Enemy.Stamina.SetStamina(100f);
@@ -346,5 +346,28 @@ public class FightTests : Game
             EngineHost.Frame(0.05f);
         }
         Assert.True(Distance() > 1.2f);
+    }
+
+    [Fact]
+    public void CpuPicksItsStanceOnTimeAndLetsGoOfABlockWhenStopped()
+    {
+        var gui = StartFight(cpu: true);
+        var cpu = Newest<CPUInputs>();
+        cpu.debugText = new GameObject("debug").AddComponent<UnityEngine.UI.Text>();
+        cpu.aggresivityLevel = 5f;
+        cpu.stubbornness = 1f;
+        cpu.competitiveness = 0f;
+        // The stance is picked again every 0.3 s, however few actions that leaves room for.
+        EngineHost.Advance(1f);
+        Assert.Contains("Current stance: Attacking", cpu.debugText.text);
+
+        cpu.aggresivityLevel = -5f;
+        cpu.blockWeight = 1f;
+        gui.Enemy.transform.position = new Vector3(0f, 0f, -0.7f);
+        for (int i = 0; i < 120 && !gui.Enemy.IsBlocking; i++) EngineHost.Frame();
+        Assert.True(gui.Enemy.IsBlocking);
+        cpu.StopCpu();
+        EngineHost.Advance(1f);
+        Assert.False(gui.Enemy.IsBlocking);
     }
 }
