@@ -53,8 +53,8 @@ public class CameraKOController : MonoBehaviour
     private void LateUpdate()
     {
         transform.localPosition = Vector3.Lerp(transform.localPosition, position, Time.deltaTime * cameraController.Smoothness);
-        // Interpolating Euler angles can swing the long way round when an angle wraps past 360.
-        transform.localRotation = Quaternion.Euler(Vector3.Lerp(transform.localRotation.eulerAngles, rotationEuler, Time.deltaTime * cameraController.Smoothness));
+        // Rotations are interpolated as quaternions, so the camera turns the short way round.
+        transform.localRotation = Quaternion.Slerp(transform.localRotation, Quaternion.Euler(rotationEuler), Time.deltaTime * cameraController.Smoothness);
     }
 
     private void OnKoEnded(Character character)

@@ -262,11 +262,11 @@ public class CustomBattleGUI : MonoBehaviour
         else
             SetUpFoeKO();
 
-        // The coroutine field is replaced on every knockdown. A countdown that is already running
-        // keeps going, and only this newest instance is the one later stopped.
-        countdownCoroutine = StartCountDownKO(character);
+        // The coroutine field is set only when a countdown starts, so the one running is the one
+        // later stopped.
         if (!counting)
         {
+            countdownCoroutine = StartCountDownKO(character);
             if (FightManager.fightType != FightType.Tutorial)
             {
                 StartCoroutine(countdownCoroutine);
@@ -284,7 +284,8 @@ public class CustomBattleGUI : MonoBehaviour
 
     void OnKOEnd(Character character)
     {
-        counting = false;
+        // The countdown keeps running, and counts for a new knockdown, while a fighter is still down.
+        counting = player.IsKO || enemy.IsKO;
         charactersInKO--;
 
         // The countdown stops only when neither fighter is still down. The count resets to 0 for

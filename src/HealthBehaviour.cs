@@ -33,9 +33,8 @@ public class HealthBehaviour : MonoBehaviour
                 OnHealthRatioChange(maximumHealth > 0 ? currentHealth / maximumHealth : 0, GetComponent<Character>());
             }
 
-            // Raised on every set that leaves health at or below epsilon, even when unchanged, so
-            // with no regeneration it fires again each fixed step after death.
-            if (currentHealth <= float.Epsilon)
+            // Raised once, on the set that brings health down to epsilon or below.
+            if (currentHealth <= float.Epsilon && before > float.Epsilon)
             {
                 OnDie();
             }

@@ -29,6 +29,8 @@ public class HitReactEnterExit : StateMachineBehaviour
 
     override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        // The next hit reaction starts its timer from zero.
+        timer = 0;
         if (animator.GetBool("Block"))
         {
             animator.SetLayerWeight(1, 1);

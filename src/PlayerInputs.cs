@@ -11,10 +11,10 @@ public class PlayerInputs : BaseInputs
     private ZenbetorInput zenbetorInput;
 
     /// <summary>
-    /// Set briefly after swipes and double taps so the tap-off that ends the same gesture does not
-    /// also throw a jab.
+    /// Counts the running ignore windows, above 0 briefly after swipes, double taps and dodges so
+    /// the tap-off that ends the same gesture does not also throw a jab.
     /// </summary>
-    private bool ignoreTapInput;
+    private int ignoreTapInput;
     private ComboSystem.AttackSide lastSide = ComboSystem.AttackSide.Left;
 
     private void Awake()
@@ -47,6 +47,8 @@ public class PlayerInputs : BaseInputs
         // Zeroes movement so the character does not keep the last joystick value while disabled.
         SendHorizontalMoveInput(0);
         SendVerticalMoveInput(0);
+        // Switching the object off stops the ignore windows' coroutines, so none is left counted.
+        ignoreTapInput = 0;
     }
 
     private void Update()
@@ -57,7 +59,7 @@ public class PlayerInputs : BaseInputs
 
     private void OnTapOff()
     {
-        if (ignoreTapInput)
+        if (ignoreTapInput > 0)
             return;
 
         // Taps alternate hands: each jab uses the side opposite the previous attack.
@@ -146,11 +148,11 @@ public class PlayerInputs : BaseInputs
 
     private IEnumerator StartIgnoringTapInput(float time)
     {
-        ignoreTapInput = true;
+        ignoreTapInput++;
 
         yield return new WaitForSeconds(time);
 
-        ignoreTapInput = false;
+        ignoreTapInput--;
     }
 
     /// <summary>
