@@ -225,6 +225,33 @@ public class FightTests : Game
     }
 
     [Fact]
+    public void HitsTakenWhileDownDoNotLetALaterBlockedHitKnockDown()
+    {
+        var gui = StartFight();
+        var player = gui.Player;
+        player.ForceKO();
+        for (int hit = 0; hit < 7; hit++) player.ReceiveHit(Jab(gui.Enemy));
+        for (int tap = 0; tap < 6; tap++) Press(gui, "PlayerKO");
+        EngineHost.Frame();
+        Assert.False(player.IsKO);
+        Newest<PlayerInputs>().SendBlockStartInput();
+        player.ReceiveHit(Jab(gui.Enemy));
+        Assert.False(player.IsKO);
+    }
+
+    [Fact]
+    public void AComboKeepsItsFollowUpsAfterTheEarlierAttacksWindowCloses()
+    {
+        var gui = StartFight();
+        Newest<PlayerInputs>().SendAttackInput(AttackSide.Right, AttackType.Jab);
+        EngineHost.Advance(0.3f);
+        Newest<PlayerInputs>().SendAttackInput(AttackSide.Left, AttackType.Jab);
+        // The first jab's combo window ends at 0.69 s, the second's at 0.99 s.
+        EngineHost.Advance(0.45f);
+        Assert.Equal(3, gui.Player.Attack.CurrentRightAttack.ComboStep);
+    }
+
+    [Fact]
     public void GesturesAndKeysBecomeAttacksBlocksDodgesAndMoves()
     {
         var gui = StartFight();
@@ -289,7 +316,7 @@ public class FightTests : Game
         cpu.aggresivityLevel = 5f;
         cpu.stubbornness = 1f;
         cpu.competitiveness = 0f;
-        // The first stance change comes after about 18 actions; from then on the rested CPU attacks.
+        // The first stance change comes after timeBetweenStateChange; from then on the rested CPU attacks.
         for (int i = 0; i < 140; i++)
         {
             gui.Enemy.Stamina.SetStamina(100f);
@@ -331,5 +358,28 @@ public class FightTests : Game
         EngineHost.Advance(0.5f);
         Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal(10, Saved.currentEnergy);
+    }
+
+    [Fact]
+    public void CpuPicksItsStanceOnTimeAndLetsGoOfABlockWhenStopped()
+    {
+        var gui = StartFight(cpu: true);
+        var cpu = Newest<CPUInputs>();
+        cpu.debugText = new GameObject("debug").AddComponent<UnityEngine.UI.Text>();
+        cpu.aggresivityLevel = 5f;
+        cpu.stubbornness = 1f;
+        cpu.competitiveness = 0f;
+        // The stance is picked again every 0.3 s, however few actions that leaves room for.
+        EngineHost.Advance(1f);
+        Assert.Contains("Current stance: Attacking", cpu.debugText.text);
+
+        cpu.aggresivityLevel = -5f;
+        cpu.blockWeight = 1f;
+        gui.Enemy.transform.position = new Vector3(0f, 0f, -0.7f);
+        for (int i = 0; i < 120 && !gui.Enemy.IsBlocking; i++) EngineHost.Frame();
+        Assert.True(gui.Enemy.IsBlocking);
+        cpu.StopCpu();
+        EngineHost.Advance(1f);
+        Assert.False(gui.Enemy.IsBlocking);
     }
 }
