@@ -170,7 +170,8 @@ public class OWLogin : MonoBehaviour
 		WWWForm form = new WWWForm();
 		form.AddField("username", user);
 		form.AddField("password", password);
-		form.AddField("password", password2);
+		// Its own name: of a repeated name, a PHP script reads only the last value.
+		form.AddField("password2", password2);
 
 		WWW www = new WWW(url, form);
 		// Resumes once the request has finished, either with a response or with an error.

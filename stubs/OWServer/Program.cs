@@ -104,12 +104,12 @@ public class OWServer : IDisposable
             case "OWForgotPasswordRequest.php":
                 return exists ? "ResultSuccess" : "ResultNotExist";
             case "OWChangePassword.php":
-                string[] given = form.Where(pair => pair.Key == "password").Select(pair => pair.Value).ToArray();
-                if (!exists || given.Length < 2 || passwords[user] != given[0])
+                string newPassword = Field(form, "password2");
+                if (!exists || newPassword == null || passwords[user] != Field(form, "password"))
                 {
                     return "PasswordNotMatch";
                 }
-                passwords[user] = given[1];
+                passwords[user] = newPassword;
                 return "ResultSuccess";
             case "OWSaveGame.php":
                 saves[SaveKey(form)] = Field(form, "savedData") ?? string.Empty;
