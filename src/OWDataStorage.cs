@@ -208,7 +208,8 @@ public class OWDataStorage : MonoBehaviour
         form.AddField("savedData", Encoding.UTF8.GetString(OWSerializer.SerializeXML(SavedData, typeof(OWPersistentData))));
         UnityWebRequest request = UnityWebRequest.Post(Resources.Load<OWSettings>("OWSettings").phpFolderURL + "OWSaveGame.php", form);
         yield return request.Send();
-        if (!request.isError)
+        // isError covers only network errors, so an HTTP error page is checked for as well.
+        if (!request.isError && !request.isHttpError)
         {
             Debug.Log("SUCCESS: " + request.downloadHandler.text);
             OnSaveDataSuccess();
@@ -218,6 +219,7 @@ public class OWDataStorage : MonoBehaviour
             Debug.Log("ERROR: " + request.downloadHandler.text);
             OnSaveDataError();
         }
+        request.Dispose();
     }
     /// <summary>
     /// Coroutine to load the information of a logged user
@@ -225,13 +227,14 @@ public class OWDataStorage : MonoBehaviour
     public IEnumerator LoadRequest()
     {
         WWWForm form = new WWWForm();
-        form.AddField("userID", OWLogin.Instance.UserID);
+        // A Facebook-only user has no OW user ID; the save sends "-1" for it, and a null value would throw.
+        form.AddField("userID", !string.IsNullOrEmpty(OWLogin.Instance.UserID) ? OWLogin.Instance.UserID : "-1");
         form.AddField("facebookID", FB.IsLoggedIn ? OWFBLogin.Instance.UserData.userID : string.Empty);
         form.AddField("gameBundle", Application.identifier);
 
         UnityWebRequest request = UnityWebRequest.Post(Resources.Load<OWSettings>("OWSettings").phpFolderURL + "OWLoadGame.php", form);
         yield return request.Send();
-        if (!request.isError)
+        if (!request.isError && !request.isHttpError)
         {
             if (request.downloadHandler.text.Contains("NotDataFound"))
             {
@@ -250,5 +253,6 @@ public class OWDataStorage : MonoBehaviour
         {
             OnLoadDataError();
         }
+        request.Dispose();
     }
 }

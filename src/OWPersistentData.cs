@@ -10,7 +10,7 @@ public class OWPersistentData : IStorageData
     public string currentLanguage;
     public bool isMusicOn;
     public bool isSoundOn;
-    internal bool isVibrationEnabled;
+    public bool isVibrationEnabled;
     public string playerCharacterName;
     public int currentMoney;
     public int currentMedikits;

@@ -114,6 +114,24 @@ public class AccountTests : Game, IDisposable
     }
 
     [Fact]
+    public void AFacebookOnlyUserSavesAndLoadsInTheCloud()
+    {
+        Load("Login", 0.1f);
+        Press("FacebookButton");
+        Call("ExampleGUI", "OnClickNewData");
+        Saved.currentMoney = 77;
+        var saved = false;
+        Action onSaved = () => saved = true;
+        OWDataStorage.OnSaveDataSuccess += onSaved;
+        Call("ExampleGUI", "OnClickSave");
+        Until(() => saved);
+        OWDataStorage.OnSaveDataSuccess -= onSaved;
+        Call("ExampleGUI", "OnClickNewData");
+        Call("ExampleGUI", "OnClickLoad");
+        Until(() => Saved.currentMoney == 77);
+    }
+
+    [Fact]
     public void SettingsCloudSaveAndLoadShowMessagesAndLoadReplacesTheSave()
     {
         Load("MainMenu", 2f);

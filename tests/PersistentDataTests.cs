@@ -65,6 +65,15 @@ public class PersistentDataTests : Game
     }
 
     [Fact]
+    public void VibrationSwitchedOffIsKeptThroughTheSaveFile()
+    {
+        NewSave().isVibrationEnabled = false;
+        OWDataStorage.Instance.Save();
+        OWDataStorage.Instance.Load();
+        Assert.False(Saved.isVibrationEnabled);
+    }
+
+    [Fact]
     public void ADayAwayDecaysStatsOnceAndRechargesTrainings()
     {
         var data = NewSave();

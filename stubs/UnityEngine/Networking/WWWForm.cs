@@ -11,7 +11,8 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         readonly List<(string name, byte[] data, string fileName, string mimeType)> files = new List<(string, byte[], string, string)>();
 
-        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty)); }
+        // As in Unity, which encodes the value at once, a null value throws.
+        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? throw new System.ArgumentNullException("s"))); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
