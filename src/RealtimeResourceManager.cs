@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Extensions.System;
 using UnityEngine.SceneManagement;
 
@@ -33,7 +34,8 @@ public class RealtimeResourceManager : MonoBehaviour
 
     [SerializeField] private bool useOnlyNetTime;
     /// <summary>
-    /// Seconds between NTP requests in StartTicking. A network reply can then trigger a save.
+    /// Seconds between NTP requests in StartTicking. The reply then triggers a save; a local-time
+    /// fallback does so too unless useOnlyNetTime is set.
     /// </summary>
     [SerializeField] private int savingInterval = 15;
     [SerializeField] private string ntpServer = "pool.ntp.org";
@@ -41,6 +43,8 @@ public class RealtimeResourceManager : MonoBehaviour
     private bool alive;
     private long lastValidTimestamp;
     private Socket socket;
+    // Set by a time reply, which may arrive on a pool thread; the save itself runs in StartTicking.
+    private volatile bool saveDue;
 
     #endregion
 
@@ -85,9 +89,9 @@ public class RealtimeResourceManager : MonoBehaviour
     private void OnDestroy()
     {
         SceneManager.sceneLoaded -= OnSceneLoaded;
-        // Only resource values are written here. The timestamp stays at its last SaveAllData
-        // value, and PlayerPrefs.Save is not called.
-        SaveResourceData();
+        // The timestamp is written with the values, so time played since the last save is not
+        // credited again as time away. PlayerPrefs.Save is not called.
+        SaveAllData();
     }
 
     #endregion
@@ -136,16 +140,21 @@ public class RealtimeResourceManager : MonoBehaviour
 
         foreach (var resource in resourceList)
         {
-            // ChargeInterval must be nonzero. Example: 1000 s at a 300 s interval adds 3 units and
-            // leaves 100 s.
-            var incrementsAccountedFor = seconds / resource.ChargeInterval;
-            var unaccountedForSeconds = seconds % resource.ChargeInterval;
+            // ChargeInterval must be nonzero. Time already spent on the current charge counts too.
+            // Example: 1000 s away with 250 s to go at a 300 s interval adds 3 units and leaves 150 s.
+            var chargedSeconds = seconds + resource.ChargeInterval - resource.SecondsToCharge;
+            var incrementsAccountedFor = chargedSeconds / resource.ChargeInterval;
+            var unaccountedForSeconds = resource.ChargeInterval - chargedSeconds % resource.ChargeInterval;
 
-            resource.CurrentValue += incrementsAccountedFor;
-            resource.CurrentValue = resource.CurrentValue.ClampTo(0, resource.ChargableMaximum);
+            // Charging stops at the chargable maximum; a value above it, gained otherwise, is kept.
+            if (resource.IsCurrentlyChargable)
+            {
+                resource.CurrentValue += incrementsAccountedFor;
+                resource.CurrentValue = resource.CurrentValue.ClampTo(0, resource.ChargableMaximum);
+            }
 
-            // A resource that can still charge keeps the remainder. One that cannot restarts at
-            // the full interval.
+            // A resource that can still charge keeps the time left to its next unit. One that cannot
+            // restarts at the full interval.
             resource.SecondsToCharge = resource.IsCurrentlyChargable ? unaccountedForSeconds : resource.ChargeInterval;
         }
     }
@@ -209,6 +218,10 @@ public class RealtimeResourceManager : MonoBehaviour
             socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             socket.Connect(new IPEndPoint(addresses[0], 123));
             socket.ReceiveTimeout = 1000;
+            // ReceiveTimeout does not apply to ReceiveAsync, so the socket is closed after that time;
+            // a receive still pending then fails and reports local time.
+            var requestSocket = socket;
+            Task.Delay(socket.ReceiveTimeout).ContinueWith(t => requestSocket.Close());
 
             var sendingEventArgs = new SocketAsyncEventArgs();
             sendingEventArgs.SetBuffer(ntpData, 0, ntpData.Length);
@@ -226,13 +239,16 @@ public class RealtimeResourceManager : MonoBehaviour
 
             Debug.LogFormat("Could not get NTP time. {0}", e);
 
-            // Any DNS or socket failure reports local time, and local time never leads to a save.
+            // Any DNS or socket failure reports local time, which leads to a save unless
+            // useOnlyNetTime is set.
             OnTimeObtained(false, LocalTime());
         }
     }
 
     private void OnSocketSendingCompleted(object sender, SocketAsyncEventArgs e)
     {
+        // The request's own socket: the field may already hold a later request's.
+        var socket = (Socket)sender;
         e.Completed -= OnSocketSendingCompleted;
 
         if (e.SocketError == SocketError.Success)
@@ -255,6 +271,7 @@ public class RealtimeResourceManager : MonoBehaviour
 
     private void OnSocketReceivingCompleted(object sender, SocketAsyncEventArgs e)
     {
+        var socket = (Socket)sender;
         e.Completed -= OnSocketReceivingCompleted;
 
         if (e.SocketError == SocketError.Success)
@@ -305,10 +322,11 @@ public class RealtimeResourceManager : MonoBehaviour
 
     private void OnTimeObtained(bool isNetTime, double timestamp)
     {
-        // The timestamp argument is unused, because the save reads the device clock.
-        if (useOnlyNetTime && isNetTime)
+        // The timestamp argument is unused, because the save reads the device clock. Local time
+        // is refused only when useOnlyNetTime is set.
+        if (isNetTime || !useOnlyNetTime)
         {
-            SaveAllData();
+            saveDue = true;
         }
     }
 
@@ -344,8 +362,15 @@ public class RealtimeResourceManager : MonoBehaviour
                 }
             }
 
+            // The save a time reply asked for runs here, on the main thread.
+            if (saveDue)
+            {
+                saveDue = false;
+                SaveAllData();
+            }
+
             secondsToSave--;
-            // No save happens here. Saving waits for OnTimeObtained to receive a network reply.
+            // Saving waits for OnTimeObtained to receive the time reply.
             if (secondsToSave <= 0)
             {
                 secondsToSave = savingInterval;

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 
 /// <summary>
 /// Queries NTP and hands each result back through a coroutine. On any failure it falls back to
@@ -37,6 +38,10 @@ public class TimeManager : MonoBehaviour
             socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             socket.Connect(new IPEndPoint(addresses[0], 123));
             socket.ReceiveTimeout = 1000;
+            // ReceiveTimeout does not apply to ReceiveAsync, so the socket is closed after that time;
+            // a receive still pending then fails and the local time is queued.
+            var requestSocket = socket;
+            Task.Delay(socket.ReceiveTimeout).ContinueWith(t => requestSocket.Close());
 
             var sendingEventArgs = new SocketAsyncEventArgs();
             sendingEventArgs.SetBuffer(ntpData, 0, ntpData.Length);
@@ -57,7 +62,7 @@ public class TimeManager : MonoBehaviour
             Debug.LogFormat("Could not get NTP time. {0}", e);
 
             // Failures are queued like successes, with IsFromNetwork false.
-            resultQueue.Add(Tuple.Create(LocalTime(), callback));
+            lock (resultQueue) resultQueue.Add(Tuple.Create(LocalTime(), callback));
         }
     }
 
@@ -65,6 +70,8 @@ public class TimeManager : MonoBehaviour
 
     private void OnSocketSendingCompleted(object sender, SocketAsyncEventArgs e)
     {
+        // The request's own socket: the field may already hold a later request's.
+        var socket = (Socket)sender;
         e.Completed -= OnSocketSendingCompleted;
 
         if (e.SocketError == SocketError.Success)
@@ -81,12 +88,13 @@ public class TimeManager : MonoBehaviour
 
             Console.WriteLine("Socket Error: {0}", e.SocketError);
 
-            resultQueue.Add(Tuple.Create(LocalTime(), (Action<TimeManagerResult>)e.UserToken));
+            lock (resultQueue) resultQueue.Add(Tuple.Create(LocalTime(), (Action<TimeManagerResult>)e.UserToken));
         }
     }
 
     private void OnSocketReceivingCompleted(object sender, SocketAsyncEventArgs e)
     {
+        var socket = (Socket)sender;
         e.Completed -= OnSocketReceivingCompleted;
 
         if (e.SocketError == SocketError.Success)
@@ -101,7 +109,7 @@ public class TimeManager : MonoBehaviour
             // Example: fraction 0x40000000 adds 250 ms. The result is seconds since 1900.
             var seconds = ((intPart * 1000UL) + ((fractPart * 1000UL) / 0x100000000UL)) * 0.001;
 
-            resultQueue.Add(Tuple.Create(new TimeManagerResult(true, seconds), (Action<TimeManagerResult>)e.UserToken));
+            lock (resultQueue) resultQueue.Add(Tuple.Create(new TimeManagerResult(true, seconds), (Action<TimeManagerResult>)e.UserToken));
         }
         else
         {
@@ -112,7 +120,7 @@ public class TimeManager : MonoBehaviour
 
             Console.WriteLine("Socket Error: {0}", e.SocketError);
 
-            resultQueue.Add(Tuple.Create(LocalTime(), (Action<TimeManagerResult>)e.UserToken));
+            lock (resultQueue) resultQueue.Add(Tuple.Create(LocalTime(), (Action<TimeManagerResult>)e.UserToken));
         }
     }
 
@@ -145,7 +153,8 @@ public class TimeManager : MonoBehaviour
     #region Cooroutines
 
     /// <summary>
-    /// Socket completions only add entries here. Listeners are invoked from the coroutine.
+    /// Socket completions only add entries here, on pool threads, so adding and taking lock the list.
+    /// Listeners are invoked from the coroutine.
     /// </summary>
     private List<Tuple<TimeManagerResult, Action<TimeManagerResult>>> resultQueue = new List<Tuple<TimeManagerResult, Action<TimeManagerResult>>>();
 
@@ -156,10 +165,15 @@ public class TimeManager : MonoBehaviour
             // Scaled time, so results wait while Time.timeScale is 0. At most one result is
             // delivered per 0.25 s tick.
             yield return new WaitForSeconds(0.25f);
+            // Only this coroutine removes entries, so a count seen above 0 stays so.
             if (resultQueue.Count > 0)
             {
-                var item = resultQueue[0];
-                resultQueue.RemoveAt(0);
+                Tuple<TimeManagerResult, Action<TimeManagerResult>> item;
+                lock (resultQueue)
+                {
+                    item = resultQueue[0];
+                    resultQueue.RemoveAt(0);
+                }
 
                 OnTimeRetrieved(item.Item1);
                 // The event fires before the per-request callback.

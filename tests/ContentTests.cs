@@ -102,12 +102,12 @@ public class ContentTests : Game
         PlayerPrefs.SetString(Prefix + "LastValidTimestamp", (DateTime.Now.ToUnixSeconds() - 1000).ToString());
         PlayerPrefs.SetInt(Prefix + "CurrentValue.Energy", 2);
         var manager = GameManager.Get<RealtimeResourceManager>();
-        // 1000 s at one unit per 300 s: 3 units and 100 s over.
+        // 1000 s at one unit per 300 s: 3 units and 100 s into the next, so 200 s to go.
         Assert.Equal(5, manager.GetCurrentValue("Energy"));
-        // 101 when the clock turned a second between setting the timestamp and the manager reading it.
+        // 199 when the clock turned a second between setting the timestamp and the manager reading it.
         var secondsToCharge = manager.GetChargingTimeSeconds("Energy");
-        Assert.InRange(secondsToCharge, 100, 101);
-        Assert.StartsWith("1:4", manager.GetChargingTimeText("Energy"));
+        Assert.InRange(secondsToCharge, 199, 200);
+        Assert.StartsWith("3:", manager.GetChargingTimeText("Energy"));
         Assert.Equal(-1, manager.GetCurrentValue("Gold"));
         EngineHost.Advance(secondsToCharge + 0.5f, 0.25f);
         Assert.Equal(6, manager.GetCurrentValue("Energy"));
@@ -127,6 +127,31 @@ public class ContentTests : Game
         Player.Wiring.Set(manager, "resourceList", new[] { Player.ContentScenes.Resource("Coins", 0, 3600, 100, 100) });
         holder.SetActive(true);
         Assert.Equal(24, manager.GetCurrentValue("Coins"));
+    }
+
+    [Fact]
+    public void RealtimeResourceKeepsItsCountdownAndGainsAndSavesTheTimeWhileRunningAndOnClose()
+    {
+        var old = (DateTime.Now.ToUnixSeconds() - 100).ToString();
+        PlayerPrefs.SetString(Prefix + "LastValidTimestamp", old);
+        PlayerPrefs.SetInt(Prefix + "SecondsToCharge.Coins", 250);
+        PlayerPrefs.SetInt(Prefix + "CurrentValue.Gems", 7);
+        var holder = new GameObject("Resources");
+        holder.SetActive(false);
+        var manager = holder.AddComponent<RealtimeResourceManager>();
+        Player.Wiring.Set(manager, "ntpServer", Player.ContentScenes.NtpServer);
+        Player.Wiring.Set(manager, "resourceList", new[] { Player.ContentScenes.Resource("Coins", 0, 300, 5, 5), Player.ContentScenes.Resource("Gems", 0, 300, 5, 10) });
+        holder.SetActive(true);
+        // 100 s away with 250 s to go leaves 150 s; 7 gems, above the 5 charging reaches, stay 7.
+        Assert.InRange(manager.GetChargingTimeSeconds("Coins"), 149, 150);
+        Assert.Equal(7, manager.GetCurrentValue("Gems"));
+
+        // The time request every 15 s saves the time, here after its local-time fallback.
+        Until(() => PlayerPrefs.GetString(Prefix + "LastValidTimestamp") != old);
+        PlayerPrefs.SetString(Prefix + "LastValidTimestamp", old);
+        UnityEngine.Object.Destroy(holder);
+        EngineHost.Frame();
+        Assert.InRange(long.Parse(PlayerPrefs.GetString(Prefix + "LastValidTimestamp")), DateTime.Now.ToUnixSeconds() - 2, DateTime.Now.ToUnixSeconds());
     }
 
     [Fact]
