@@ -105,9 +105,13 @@ namespace WelbeVo
 				// them.
 				if (isSuccess && !IsAchievementUnlocked(identifier))
 				{
-					// Only the latest identifier is kept, and the callback reports that one.
-					pendingAchievementIdentifier = identifier;
-					PlayGamesPlatform.Instance.UnlockAchievement(identifier, AchievementUnlockCallback);
+					// Each callback sets its own identifier before reporting, so overlapping unlocks
+					// each announce the right one.
+					PlayGamesPlatform.Instance.UnlockAchievement(identifier, delegate(bool success)
+					{
+						pendingAchievementIdentifier = identifier;
+						AchievementUnlockCallback(success);
+					});
 				}
 			});
 		}
