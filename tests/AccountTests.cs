@@ -87,14 +87,7 @@ public class AccountTests : Game, IDisposable
         Until(() => Saved.currentMoney == 0);
         Saved.currentMoney = 450;
         Saved.playerCharacterName = "Ñandú <Kid>";
-        var saved = false;
-        Action onSaved = () => saved = true;
-        OWDataStorage.OnSaveDataSuccess += onSaved;
-        Call("ExampleGUI", "OnClickSave");
-        Until(() => saved);
-        OWDataStorage.OnSaveDataSuccess -= onSaved;
-        Call("ExampleGUI", "OnClickNewData");
-        Call("ExampleGUI", "OnClickLoad");
+        SaveToCloudThenLoadOverNewData();
         Until(() => Saved.currentMoney == 450);
         Assert.Equal("Ñandú <Kid>", Saved.playerCharacterName);
 
@@ -120,14 +113,7 @@ public class AccountTests : Game, IDisposable
         Press("FacebookButton");
         Call("ExampleGUI", "OnClickNewData");
         Saved.currentMoney = 77;
-        var saved = false;
-        Action onSaved = () => saved = true;
-        OWDataStorage.OnSaveDataSuccess += onSaved;
-        Call("ExampleGUI", "OnClickSave");
-        Until(() => saved);
-        OWDataStorage.OnSaveDataSuccess -= onSaved;
-        Call("ExampleGUI", "OnClickNewData");
-        Call("ExampleGUI", "OnClickLoad");
+        SaveToCloudThenLoadOverNewData();
         Until(() => Saved.currentMoney == 77);
     }
 
@@ -220,6 +206,18 @@ public class AccountTests : Game, IDisposable
     }
 
     // Frames run while a reply travels in real time, until the condition holds.
+    static void SaveToCloudThenLoadOverNewData()
+    {
+        var saved = false;
+        Action onSaved = () => saved = true;
+        OWDataStorage.OnSaveDataSuccess += onSaved;
+        Call("ExampleGUI", "OnClickSave");
+        Until(() => saved);
+        OWDataStorage.OnSaveDataSuccess -= onSaved;
+        Call("ExampleGUI", "OnClickNewData");
+        Call("ExampleGUI", "OnClickLoad");
+    }
+
     static void Until(Func<bool> done)
     {
         for (var clock = Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 10;)
