@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Accounts and cloud save (job 14, settings' cloud save and load of job 5) against the OW server stand-in each test starts.
+/// Accounts and cloud save (the account scenes, and the settings' cloud save and load) against the OW server stand-in each test starts.
 /// </summary>
 public class AccountTests : Game, IDisposable
 {
