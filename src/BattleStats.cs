@@ -27,10 +27,10 @@ public class BattleStats : MonoBehaviour
     [SerializeField] private TextMeshProUGUI[] KOTimes = new TextMeshProUGUI[3];
 
     private bool isResultWin, isTechnicalKO;
-    private float averagePlayerHeal = 0, averageEnemyHeal = 0, averageHitsPlayer = 0, averageHitsEnemy = 0;
+    private float totalPlayerHealth = 0, totalEnemyHealth = 0, totalPlayerHits = 0, totalEnemyHits = 0;
 
-    private float playerAverage = 0;
-    private float enemyAverage = 0;
+    private float playerPoints = 0;
+    private float enemyPoints = 0;
 
     public static GameObject rewardPanel;
     public GameObject nextButton;
@@ -76,12 +76,12 @@ public class BattleStats : MonoBehaviour
 
             // Points are summed remaining health plus twice the successful hits. Example: health
             // 80+60 and 12 hits gives 140+24=164.
-            playerAverage = averagePlayerHeal + averageHitsPlayer * 2;
-            enemyAverage = averageEnemyHeal + averageHitsEnemy * 2;
+            playerPoints = totalPlayerHealth + totalPlayerHits * 2;
+            enemyPoints = totalEnemyHealth + totalEnemyHits * 2;
 
             // On a tie the player is taken as the loser. This needs GameObjects named "Enemy" and
             // "Player" with a Character component.
-            loser = (playerAverage > enemyAverage) ? GameObject.Find("Enemy").GetComponent<Character>() : GameObject.Find("Player").GetComponent<Character>();
+            loser = (playerPoints > enemyPoints) ? GameObject.Find("Enemy").GetComponent<Character>() : GameObject.Find("Player").GetComponent<Character>();
         }
 
         StartCoroutine(PlayAnimation(loser));
@@ -141,10 +141,10 @@ public class BattleStats : MonoBehaviour
 
                 // These hold totals across rounds, not averages. Both sides sum the same rounds,
                 // so the comparison stays even.
-                averagePlayerHeal += roundData.playerHealth;
-                averageHitsPlayer += roundData.playerSuccessHits;
-                averageEnemyHeal += roundData.enemyHealth;
-                averageHitsEnemy += roundData.enemySuccessHits;
+                totalPlayerHealth += roundData.playerHealth;
+                totalPlayerHits += roundData.playerSuccessHits;
+                totalEnemyHealth += roundData.enemyHealth;
+                totalEnemyHits += roundData.enemySuccessHits;
             }
         }
 
