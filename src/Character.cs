@@ -29,7 +29,7 @@ public class Character : MonoBehaviour
     bool isReceivingHit;
 
     bool isKO;
-    BaseInputs playerInputs;
+    BaseInputs inputs;
     private float currentKnockoutDamage;
     private float knockoutDamageThreshold;
     private Character enemy;
@@ -56,32 +56,32 @@ public class Character : MonoBehaviour
     /// </summary>
     public BaseInputs Inputs
     {
-        get => playerInputs;
+        get => inputs;
 
         set
         {
-            if (playerInputs != null)
+            if (inputs != null)
             {
-                playerInputs.OnHorizontalMoveInput -= OnHorizontalMoveInputReceived;
-                playerInputs.OnVerticalMoveInput -= OnVerticalMoveInputReceived;
-                playerInputs.OnAttackInput -= OnAttackInputReceived;
-                playerInputs.OnBlockStartInput -= OnBlockStartInputReceived;
-                playerInputs.OnBlockEndInput -= OnBlockEndInputReceived;
-                playerInputs.OnDodgeStartInput -= OnDodgeStartInputReceived;
-                playerInputs.OnDodgeEndInput -= OnDodgeEndInputReceived;
+                inputs.OnHorizontalMoveInput -= OnHorizontalMoveInputReceived;
+                inputs.OnVerticalMoveInput -= OnVerticalMoveInputReceived;
+                inputs.OnAttackInput -= OnAttackInputReceived;
+                inputs.OnBlockStartInput -= OnBlockStartInputReceived;
+                inputs.OnBlockEndInput -= OnBlockEndInputReceived;
+                inputs.OnDodgeStartInput -= OnDodgeStartInputReceived;
+                inputs.OnDodgeEndInput -= OnDodgeEndInputReceived;
             }
 
-            playerInputs = value;
+            inputs = value;
 
-            if (playerInputs != null)
+            if (inputs != null)
             {
-                playerInputs.OnHorizontalMoveInput += OnHorizontalMoveInputReceived;
-                playerInputs.OnVerticalMoveInput += OnVerticalMoveInputReceived;
-                playerInputs.OnAttackInput += OnAttackInputReceived;
-                playerInputs.OnBlockStartInput += OnBlockStartInputReceived;
-                playerInputs.OnBlockEndInput += OnBlockEndInputReceived;
-                playerInputs.OnDodgeStartInput += OnDodgeStartInputReceived;
-                playerInputs.OnDodgeEndInput += OnDodgeEndInputReceived;
+                inputs.OnHorizontalMoveInput += OnHorizontalMoveInputReceived;
+                inputs.OnVerticalMoveInput += OnVerticalMoveInputReceived;
+                inputs.OnAttackInput += OnAttackInputReceived;
+                inputs.OnBlockStartInput += OnBlockStartInputReceived;
+                inputs.OnBlockEndInput += OnBlockEndInputReceived;
+                inputs.OnDodgeStartInput += OnDodgeStartInputReceived;
+                inputs.OnDodgeEndInput += OnDodgeEndInputReceived;
             }
         }
     }
@@ -151,7 +151,7 @@ public class Character : MonoBehaviour
             {
                 ZenbetorInput.IsJoystickZoneEnabled = false;
                 FightManager.currentRound.playerKOnumber++;
-                playerInputs.gameObject.SetActive(false);
+                inputs.gameObject.SetActive(false);
             }
                 
             characterAnimator.KOStart();
@@ -528,7 +528,7 @@ public class Character : MonoBehaviour
         character.characterAnimator.KOEnd();
 
         GameObject.Find("CpuInputs").GetComponent<CPUInputs>().StartCpu();
-        character.playerInputs.gameObject.SetActive(true);        
+        character.inputs.gameObject.SetActive(true);        
         OnKOend(character);
     }
 }
