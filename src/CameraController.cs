@@ -15,7 +15,7 @@ public class CameraController : MonoBehaviour
     private Character player = null;
     private Character enemy = null;
     private Vector3 targetPosition = Vector3.zero;
-    private Vector3 otherTargetPosition = Vector3.zero;
+    private Vector3 lookOffset = Vector3.zero;
     [SerializeField]
     private Vector3[] cameraOffset = new Vector3[3];
     [SerializeField]
@@ -124,8 +124,8 @@ public class CameraController : MonoBehaviour
 
             // The look offset is eased separately, so position switches and height changes do not
             // jerk the aim.
-            otherTargetPosition = Vector3.Lerp(otherTargetPosition, targetOffset[positionNumber], Time.deltaTime * smoothness);
-            transform.LookAt(enemy.transform.position + otherTargetPosition);
+            lookOffset = Vector3.Lerp(lookOffset, targetOffset[positionNumber], Time.deltaTime * smoothness);
+            transform.LookAt(enemy.transform.position + lookOffset);
         }
     }
 
