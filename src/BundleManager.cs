@@ -75,7 +75,7 @@ public class BundleManager : MonoBehaviour
         GameManager.Get<TrainingStageManager>().OnStageLoadFail += this.OnStageLoadError;
     }
 
-    private void BundleManager_Instance_OnError(string obj)
+    private void BundleManager_Instance_OnError(string message)
     {
     }
 
@@ -161,7 +161,7 @@ public class BundleManager : MonoBehaviour
             downloadedAssets++;
             // Progress is recalculated for the caching phase. For example, 3 of 12 URIs gives 0.25
             // fill and "25%". The bar then restarts from a low value for the loading phase.
-            downloadingPercentage = (float)downloadedAssets / (float)uriList.Count;
+            downloadingPercentage = (float)downloadedAssets / uriList.Count;
             this.progressBarFill.fillAmount = downloadingPercentage;
             this.progressBarPercentage.text = $"{downloadingPercentage * 100f:0}%";
         }
@@ -203,7 +203,7 @@ public class BundleManager : MonoBehaviour
             }
 
             loadedAssets++;
-            loadingPercentage= (float)loadedAssets / (float)totalAssets;
+            loadingPercentage= (float)loadedAssets / totalAssets;
             this.progressBarFill.fillAmount = loadingPercentage;
             this.progressBarPercentage.text = $"{loadingPercentage * 100f:0}%";
         }
@@ -224,7 +224,7 @@ public class BundleManager : MonoBehaviour
             }
 
             loadedAssets++;
-            loadingPercentage = (float)loadedAssets / (float)totalAssets;
+            loadingPercentage = (float)loadedAssets / totalAssets;
             this.progressBarFill.fillAmount = loadingPercentage;
             this.progressBarPercentage.text = (loadingPercentage * 100f).ToString("0") + "%";
         }
@@ -245,7 +245,7 @@ public class BundleManager : MonoBehaviour
             }
 
             loadedAssets++;
-            loadingPercentage = (float)loadedAssets / (float)totalAssets;
+            loadingPercentage = (float)loadedAssets / totalAssets;
             this.progressBarFill.fillAmount = loadingPercentage;
             this.progressBarPercentage.text = (loadingPercentage * 100f).ToString("0") + "%";
         }
