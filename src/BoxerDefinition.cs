@@ -206,8 +206,6 @@ public class BoxerDefinition : ScriptableObject
         instance.GetComponent<Animator>().SetFloat("SpeedMultiplier", Random.Range(0.225f, 0.275f));
         instance.GetComponent<SkinManager>().SetDefinition(this);
 
-        var realtimePortrait = holder.AddComponent<RealtimePortrait>();
-
-        return realtimePortrait;
+        return holder.AddComponent<RealtimePortrait>();
     }
 }
