@@ -290,10 +290,10 @@ public class CPUInputs : BaseInputs
         }
 
         // Calculate effect of current health advantage on aggresiviness calculation, based on competitiveness
-        var value = 1 - ((GetCurrentAdvantage() + 1) * 0.5f);
+        var disadvantage = 1 - ((GetCurrentAdvantage() + 1) * 0.5f);
         // The more behind and competitive the CPU is, the closer the chance is pulled to 1.
-        // Example: chance 0.3, competitiveness 0.8, value 0.5 gives Lerp(0.3, 1, 0.4) = 0.58.
-        attackingChance = Mathf.Lerp(attackingChance, 1, competitiveness * value);
+        // Example: chance 0.3, competitiveness 0.8, disadvantage 0.5 gives Lerp(0.3, 1, 0.4) = 0.58.
+        attackingChance = Mathf.Lerp(attackingChance, 1, competitiveness * disadvantage);
     }
 
     private DistanceLevel GetCurrentDistance()
@@ -410,18 +410,18 @@ public class CPUInputs : BaseInputs
     {
         isCpuActive = true;
 
-        var time = Time.time;
+        var lastStanceChange = Time.time;
         while (isCpuActive)
         {
             // A disabled CPU issues no commands; the loop goes on, so it acts again once enabled.
             if (enabled)
                 CheckAndIssueCommand();
 
-            // time holds when the stance was last picked, so a new pick comes once
+            // lastStanceChange holds when the stance was last picked, so a new pick comes once
             // timeBetweenStateChange seconds have passed, however many ticks that takes.
-            if(Time.time - time > timeBetweenStateChange)
+            if(Time.time - lastStanceChange > timeBetweenStateChange)
             {
-                time = Time.time;
+                lastStanceChange = Time.time;
                 CheckAndChangeStance();
             }
 

@@ -140,19 +140,19 @@ namespace ComboSystem
 		public void CalculateComboStep()
 		{
 			comboStep = 0;
-			bool iter = false;
-			AttackMove aux = attackTrigger;
-			if (aux != null)
+			bool chainEnded = false;
+			AttackMove trigger = attackTrigger;
+			if (trigger != null)
 			{
-				while(iter != true)
+				while(chainEnded != true)
 				{
-					if (aux != null)
+					if (trigger != null)
 					{
-						aux = aux.attackTrigger;
+						trigger = trigger.attackTrigger;
 					}
 					else
 					{
-						iter = true;
+						chainEnded = true;
 					}
 					comboStep++;
 				}
