@@ -155,7 +155,7 @@ public class CustomBattleGUI : MonoBehaviour
 
     public void OnPauseButtonClicked()
     {
-        PausePopup pausePopup = Singleton<PopupManager>.Instance.ShowPopup<PausePopup>();
+        Singleton<PopupManager>.Instance.ShowPopup<PausePopup>();
     }
 
     public void PlaceKOHandler(float average)
@@ -296,7 +296,7 @@ public class CustomBattleGUI : MonoBehaviour
             knockoutTimer = 0;
         }
 
-        System.Action revive = character.IsPlayable ? PlayerRevive : new System.Action(EnemyRevive); ;
+        System.Action revive = character.IsPlayable ? PlayerRevive : new System.Action(EnemyRevive);
         revive();
     }
 

@@ -176,7 +176,7 @@ public class DynamicAssetManager : MonoBehaviour
             }
             else
             {
-                var message = $"[DynamicAssetManager] The asset '{assetName}' from bundle at uri '{bundleUri}' was not loaded. Error message: {"The asset was not found inside the bundle."}";
+                var message = $"[DynamicAssetManager] The asset '{assetName}' from bundle at uri '{bundleUri}' was not loaded. Error message: The asset was not found inside the bundle.";
                 OnAssetLoadError(id, message);
                 Debug.LogWarning(message);
             }
@@ -186,7 +186,7 @@ public class DynamicAssetManager : MonoBehaviour
         }
         else
         {
-            var message = $"[DynamicAssetManager] The asset '{assetName}' from bundle at uri '{bundleUri}' was not loaded. Error message: {"The asset bundle cannot be readed."}";
+            var message = $"[DynamicAssetManager] The asset '{assetName}' from bundle at uri '{bundleUri}' was not loaded. Error message: The asset bundle cannot be readed.";
             OnAssetLoadError(id, message);
             Debug.LogWarning(message);
         }

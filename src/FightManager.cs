@@ -56,7 +56,7 @@ public class FightManager : MonoBehaviour
         roundNumber = 0;
 
         // stage must be set before this scene loads or this throws.
-        GameObject levelStructure = Instantiate(stage.prefab);
+        Instantiate(stage.prefab);
         if (stage.skybox != null)
             RenderSettings.skybox = stage.skybox;
         characterInstantiator.gameObject.SetActive(true);
