@@ -57,18 +57,18 @@ public class MedikitShopPopup : Popup
     /// Checks the balance again after clamping, so this stays correct even if a caller skips its
     /// own check. Changes here are not saved to storage.
     /// </summary>
-    private static void ManageMedikitBuy(int gemCost, int medikitAmount)
+    private static void ManageMedikitBuy(int moneyCost, int medikitAmount)
     {
-        gemCost = gemCost.ClampToPositive();
+        moneyCost = moneyCost.ClampToPositive();
         medikitAmount = medikitAmount.ClampToPositive();
 
-        if (OWDataStorage.Instance.SavedData.currentMoney < gemCost)
+        if (OWDataStorage.Instance.SavedData.currentMoney < moneyCost)
         {
             ShowNotEnoughMoneyPopup();
         }
         else
         {
-            OWDataStorage.Instance.SavedData.currentMoney -= gemCost;
+            OWDataStorage.Instance.SavedData.currentMoney -= moneyCost;
             OWDataStorage.Instance.SavedData.currentMedikits += medikitAmount;
         }
 

@@ -12,10 +12,9 @@ public class NotEnoughHealthPopUp : Popup
         if (playerData.currentMedikits > 0)
         {
             playerData.currentMedikits -= 1;
-            int maximumHealtPoints = GetMaximumHealth();
             // A medkit heals 25, capped at the maximum; for example, health 90 with maximum 100
             // ends at 100.
-            playerData.storyHealth = Mathf.Min(playerData.storyHealth + 25, maximumHealtPoints);
+            playerData.storyHealth = Mathf.Min(playerData.storyHealth + 25, GetMaximumHealth());
         }
         else
         {
@@ -36,9 +35,9 @@ public class NotEnoughHealthPopUp : Popup
         Advertisement.Show("rewardedVideo", showOptions);
     }
 
-    private void OnVideoResult(ShowResult obj)
+    private void OnVideoResult(ShowResult showResult)
     {
-        if(obj == ShowResult.Finished)
+        if(showResult == ShowResult.Finished)
         {
             OWPersistentData playerData = OWDataStorage.Instance.SavedData;
             // The video sets health to exactly 50, not adding to it, so it can lower health that
