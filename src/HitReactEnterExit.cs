@@ -22,7 +22,7 @@ public class HitReactEnterExit : StateMachineBehaviour
                 animator.SetLayerWeight(1, 1);
             }
 
-            animator.GetComponentInParent<Character>().IsReceivingHit = false; ;
+            animator.GetComponentInParent<Character>().IsReceivingHit = false;
             timer = 0;
         }
     }

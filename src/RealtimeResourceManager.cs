@@ -69,12 +69,10 @@ public class RealtimeResourceManager : MonoBehaviour
 
         if (PlayerPrefs.HasKey(TIMESTAMP_KEY))
         {
-            // This holds the saved timestamp, not a difference. An unparsable value falls back to
-            // now, which gives no elapsed time.
-            var timestampDifference = PlayerPrefs.GetString(TIMESTAMP_KEY).ToLong(localTimestamp);
+            // An unparsable value falls back to now, which gives no elapsed time.
+            var savedTimestamp = PlayerPrefs.GetString(TIMESTAMP_KEY).ToLong(localTimestamp);
             // Example: saved 1000 and now 1600 give 600 seconds of offline charge.
-            var localToTimestampDifference = ((int)(localTimestamp - timestampDifference)).ClampToPositive();
-            AccountForTime(localToTimestampDifference);
+            AccountForTime(((int)(localTimestamp - savedTimestamp)).ClampToPositive());
         }
         else
         {
