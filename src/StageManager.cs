@@ -87,8 +87,8 @@ public class StageManager : MonoBehaviour
     public void RequestStageDefinition(int identifier)
     {
         // A stage whose definition is already loaded raises success before this method returns.
-        var existingUnloadedStage = stageSet.Stages.Find(stage => stage.Identifier == identifier && stage.StageInfo != null);
-        if (existingUnloadedStage != null)
+        var loadedStage = stageSet.Stages.Find(stage => stage.Identifier == identifier && stage.StageInfo != null);
+        if (loadedStage != null)
         {
             OnStageLoadSuccess(identifier);
         }
@@ -120,7 +120,7 @@ public class StageManager : MonoBehaviour
         }
     }
 
-    private void OnDynamicAssetLoadSuccess(int requestId, UnityEngine.Object o)
+    private void OnDynamicAssetLoadSuccess(int requestId, UnityEngine.Object asset)
     {
         if (stageRequests.Exists(item => item.Item2 == requestId))
         {
@@ -129,7 +129,7 @@ public class StageManager : MonoBehaviour
 
             var stage = stageSet.Stages.Find(s => s.Identifier == stageIdentifier);
             // Throws if the loaded object is not a StageInfo.
-            stage.StageInfo = (StageInfo)o;
+            stage.StageInfo = (StageInfo)asset;
 
             OnStageLoadSuccess(stageIdentifier);
         }

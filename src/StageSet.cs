@@ -34,9 +34,9 @@ public class StageSet : ScriptableObject
     /// </summary>
     internal void Clean()
     {
-        foreach (var i in stages)
+        foreach (var stage in stages)
         {
-            i.StageInfo = null;
+            stage.StageInfo = null;
         }
     }
 
