@@ -102,24 +102,24 @@ public class RunningSceneManager : MonoBehaviour
 
     private void SetIconsPosition()
     {
-        float newValue;
+        float trackPosition;
         // The track spans 0–15 taps per second. The rivals sit at 10 and 12 tps, the Medium and
         // High thresholds in CheckAverageTaps. For example, InverseLerp(0, 15, 10) is about 0.667
         // of the way from the left margin to the right.
-        newValue = Mathf.InverseLerp(0, 15, 10);
-        cpuIcon1.anchoredPosition = new Vector2(Mathf.Lerp(leftMargin.anchoredPosition.x, rightMargin.anchoredPosition.x, newValue)
+        trackPosition = Mathf.InverseLerp(0, 15, 10);
+        cpuIcon1.anchoredPosition = new Vector2(Mathf.Lerp(leftMargin.anchoredPosition.x, rightMargin.anchoredPosition.x, trackPosition)
             , cpuIcon1.anchoredPosition.y);
-        newValue = Mathf.InverseLerp(0, 15, 12);
-        cpuIcon2.anchoredPosition = new Vector2(Mathf.Lerp(leftMargin.anchoredPosition.x, rightMargin.anchoredPosition.x, newValue)
+        trackPosition = Mathf.InverseLerp(0, 15, 12);
+        cpuIcon2.anchoredPosition = new Vector2(Mathf.Lerp(leftMargin.anchoredPosition.x, rightMargin.anchoredPosition.x, trackPosition)
             , cpuIcon2.anchoredPosition.y);
     }
 
     private void SetPlayerIconPosition()
     {
-        float newValue;
+        float trackPosition;
         // InverseLerp clamps to 0..1, so above 15 tps the icon stays at the right margin.
-        newValue = Mathf.InverseLerp(0, 15, totalAverageTaps);
-        playerIcon.anchoredPosition = new Vector2(Mathf.Lerp(leftMargin.anchoredPosition.x, rightMargin.anchoredPosition.x, newValue)
+        trackPosition = Mathf.InverseLerp(0, 15, totalAverageTaps);
+        playerIcon.anchoredPosition = new Vector2(Mathf.Lerp(leftMargin.anchoredPosition.x, rightMargin.anchoredPosition.x, trackPosition)
             , playerIcon.anchoredPosition.y);
     }
 
@@ -306,10 +306,10 @@ public class RunningSceneManager : MonoBehaviour
     /// </summary>
     private void StoreTapAverage()
     {
-        float newValue = currentSecondTaps;
-        if (newValue > bestAverageTaps)
+        float tapsThisSecond = currentSecondTaps;
+        if (tapsThisSecond > bestAverageTaps)
         {
-            bestAverageTaps = newValue;
+            bestAverageTaps = tapsThisSecond;
         }
         bestAverageTapsValue.text = bestAverageTaps.ToString() + " tps";
         currentSecondTaps = 0;

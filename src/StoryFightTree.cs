@@ -30,9 +30,9 @@ public class StoryFightTree : MonoBehaviour
 
     private StoryOpponentDisplay CreateOpponentDisplay()
     {
-        var bi = Instantiate(storyOpponentDisplayPrefab);
-        bi.transform.SetParent(storyOpponentDisplayHolder, false);
-        return bi;
+        var opponentDisplay = Instantiate(storyOpponentDisplayPrefab);
+        opponentDisplay.transform.SetParent(storyOpponentDisplayHolder, false);
+        return opponentDisplay;
     }
 
     /// <summary>
@@ -54,17 +54,17 @@ public class StoryFightTree : MonoBehaviour
                 hasEncounteredNextOpponent = true;
             }
 
-            var bi = CreateOpponentDisplay();
+            var opponentDisplay = CreateOpponentDisplay();
             var definition = GameManager.Get<BoxerManager>().GetBoxer(fight.foeCharacterIdentifier).BoxerDefinition;
 
             if (!hasEncounteredNextOpponent && !hasHandledNextOpponent)
             {
                 // Fights before the next opponent are passed true.
-                bi.SetContent(i, definition, true);
+                opponentDisplay.SetContent(i, definition, true);
             }
             else if (hasEncounteredNextOpponent)
             {
-                bi.SetContent(i, definition, false);
+                opponentDisplay.SetContent(i, definition, false);
                 hasEncounteredNextOpponent = false;
                 hasHandledNextOpponent = true;
             }
@@ -72,7 +72,7 @@ public class StoryFightTree : MonoBehaviour
             {
                 // One entry without a definition follows the next opponent. Later fights are not
                 // shown.
-                bi.SetContent(i, null, false);
+                opponentDisplay.SetContent(i, null, false);
                 break;
             }
         }

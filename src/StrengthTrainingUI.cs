@@ -101,12 +101,12 @@ public class StrengthTrainingUI : MonoBehaviour
         if (processedInputCount < 2)
         {
             processedInputCount++;
-            var textGO = Instantiate(moveTextPrefab);
-            textGO.transform.SetParent(lineTransform, false);
+            var moveText = Instantiate(moveTextPrefab);
+            moveText.transform.SetParent(lineTransform, false);
 
             float handleAnchorX = HandlePosition;
 
-            textGO.GetComponent<RectTransform>().SetAnchorX(handleAnchorX);
+            moveText.GetComponent<RectTransform>().SetAnchorX(handleAnchorX);
 
             // The rating is symmetric around the line centre. Perfect covers 0.2–0.3 and 0.7–0.8,
             // good covers 0.1–0.4 and 0.6–0.9, and anything else is bad, including the middle
@@ -114,20 +114,20 @@ public class StrengthTrainingUI : MonoBehaviour
             // example, 0.25 is perfect, 0.35 is good and 0.5 is bad.
             if (handleAnchorX.InRange(0.2f, 0.3f) || handleAnchorX.InRange(0.7f, 0.8f))
             {
-                textGO.Color = perfectMoveColor;
-                textGO.Text = Localization.GetString(perfectMoveLocalizationKey);
+                moveText.Color = perfectMoveColor;
+                moveText.Text = Localization.GetString(perfectMoveLocalizationKey);
                 OnInput(StengthTraining_Result.Perfect);
             }
             else if (handleAnchorX.InRange(0.1f, 0.4f) || handleAnchorX.InRange(0.6f, 0.9f))
             {
-                textGO.Color = goodMoveColor;
-                textGO.Text = Localization.GetString(goodMoveLocalizationKey);
+                moveText.Color = goodMoveColor;
+                moveText.Text = Localization.GetString(goodMoveLocalizationKey);
                 OnInput(StengthTraining_Result.Good);
             }
             else
             {
-                textGO.Color = badMoveColor;
-                textGO.Text = Localization.GetString(badMoveLocalizationKey);
+                moveText.Color = badMoveColor;
+                moveText.Text = Localization.GetString(badMoveLocalizationKey);
                 OnInput(StengthTraining_Result.Bad);
             }
 
