@@ -247,7 +247,7 @@ public class SitupsSceneManager : MonoBehaviour
     {
         // totalSitups is at least 1 here because it is incremented before this call. At 15 reps, 5
         // hits gives 0.33333334, which is Low, and 10 hits gives 0.6666667, which is High.
-        float percent = ((float)succesfullSitups / (float)totalSitups);
+        float percent = ((float)succesfullSitups / totalSitups);
 
         if (percent <= 0.33333334f)
         {
