@@ -63,9 +63,9 @@ public class TextureExporterImporter : MonoBehaviour
 
 	public bool renderQueue;
 
-	private readonly string fileNameA = "Lightmap-";
+	private readonly string fileNamePrefix = "Lightmap-";
 
-	private readonly string fileNameB = "_comp_light";
+	private readonly string fileNameSuffix = "_comp_light";
 
 	private readonly string extension = ".exr";
 
@@ -111,7 +111,7 @@ public class TextureExporterImporter : MonoBehaviour
 		shadowOffsetX = myMeshRenderer.lightmapScaleOffset.z;
 		shadowOffsetY = myMeshRenderer.lightmapScaleOffset.w;
 		// With path "Lights/" and ID 0 this loads "Lights/Lightmap-0_comp_light".
-		myLightMap = (Texture)Resources.Load(path + fileNameA + myLightMapID + fileNameB, typeof(Texture));
+		myLightMap = (Texture)Resources.Load(path + fileNamePrefix + myLightMapID + fileNameSuffix, typeof(Texture));
 		mainTexture = new Texture[myMeshRenderer.sharedMaterials.Length];
 		myNormalMap = new Texture[myMeshRenderer.sharedMaterials.Length];
 		myEmisionMap = new Texture[myMeshRenderer.sharedMaterials.Length];
@@ -142,7 +142,7 @@ public class TextureExporterImporter : MonoBehaviour
 	/// </summary>
 	public void SetMyLightMapData()
 	{
-		Material[] array = new Material[mainTexture.Length];
+		Material[] materials = new Material[mainTexture.Length];
 		myMeshRenderer = GetComponent<MeshRenderer>();
 		for (int i = 0; i < mainTexture.Length; i++)
 		{
@@ -152,7 +152,7 @@ public class TextureExporterImporter : MonoBehaviour
 			{
 				// Used only when no lightmap was assigned or captured. Resources paths carry no
 				// extension.
-				myLightMap = (Texture)Resources.Load(path + fileNameA + myLightMapID + fileNameB, typeof(Texture));
+				myLightMap = (Texture)Resources.Load(path + fileNamePrefix + myLightMapID + fileNameSuffix, typeof(Texture));
 			}
 			if (mat.HasProperty("_EmissionTex"))
 			{
@@ -175,7 +175,7 @@ public class TextureExporterImporter : MonoBehaviour
 				mat.SetTextureScale("_MainTex", new Vector2(mainTilingX[i], mainTilingY[i]));
 				mat.SetTextureOffset("_MainTex", new Vector2(mainOffsetX[i], mainOffsetY[i]));
 				// A slot stays null when the shader lacks _ShadowTex.
-				array[i] = mat;
+				materials[i] = mat;
 			}
 			if (mat.HasProperty("_ShadowOffset"))
 			{
@@ -192,7 +192,7 @@ public class TextureExporterImporter : MonoBehaviour
 				mat.SetFloat("_ShadowIntensity", 2.5f);
 			}
 		}
-		myMeshRenderer.sharedMaterials = array;
+		myMeshRenderer.sharedMaterials = materials;
 	}
 
 	/// <summary>

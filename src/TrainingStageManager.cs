@@ -86,8 +86,8 @@ public class TrainingStageManager : MonoBehaviour
     public void LoadStageDefinition(int identifier)
     {
         // An already loaded stage reports success synchronously, with no new request.
-        var existingUnloadedStage = stageSet.Stages.Find(stage => stage.Identifier == identifier && stage.StageInfo != null);
-        if (existingUnloadedStage != null)
+        var loadedStage = stageSet.Stages.Find(stage => stage.Identifier == identifier && stage.StageInfo != null);
+        if (loadedStage != null)
         {
             OnStageLoadSuccess(identifier);
         }

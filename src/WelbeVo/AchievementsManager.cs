@@ -48,20 +48,20 @@ namespace WelbeVo
 
 		public T GetAdapter<T>() where T : AchievementsAdapter
 		{
-			T val = FindAdapterOfType<T>();
-			if (val != null)
+			T adapter = FindAdapterOfType<T>();
+			if (adapter != null)
 			{
-				return val;
+				return adapter;
 			}
 			throw new InvalidOperationException();
 		}
 
 		public void SetCurrentAdapter<T>() where T : AchievementsAdapter
 		{
-			T val = FindAdapterOfType<T>();
-			if (val != null)
+			T adapter = FindAdapterOfType<T>();
+			if (adapter != null)
 			{
-				currentAdapter = val;
+				currentAdapter = adapter;
 				return;
 			}
 			throw new InvalidOperationException(string.Format("Adapter of type {0} was not found.", typeof(T)));
