@@ -54,7 +54,7 @@ namespace WelbeVo
 					{
 						// Incremental achievements report steps over total, so 3 of 10 gives 0.3.
 						// Others give 1 when unlocked, else 0.
-						result = ((!achievement.IsIncremental) ? ((float)(achievement.IsUnlocked ? 1 : 0)) : (achievement.CurrentSteps / (float)achievement.TotalSteps));
+						result = ((!achievement.IsIncremental) ? (achievement.IsUnlocked ? 1f : 0f) : (achievement.CurrentSteps / (float)achievement.TotalSteps));
 					}
 				}
 				else
