@@ -22,9 +22,8 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
-        public static Object Load(string path, Type systemTypeInstance)
+        public static Object Load(string path, Type type)
         {
-            var type = systemTypeInstance;
             path = path.Replace('\\', '/').Trim('/');
             bool sceneObjectType = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
             if ((sceneObjectType || type == typeof(Object)) && prefabBuilders.TryGetValue(path, out var build))
