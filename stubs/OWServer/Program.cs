@@ -84,8 +84,7 @@ public class OWServer : IDisposable
     private string Answer(string script, List<KeyValuePair<string, string>> form)
     {
         string user = Field(form, "username");
-        string password;
-        bool exists = user != null && passwords.TryGetValue(user, out password);
+        bool exists = user != null && passwords.ContainsKey(user);
         switch (script)
         {
             case "OWCreateUser.php":
