@@ -139,8 +139,7 @@ public class BattleStats : MonoBehaviour
                 hitsToTarget[index].text = $"{greenColor}{roundData.playerSuccessHits}{endColor} / {redColor}{roundData.enemySuccessHits}{endColor}";
                 KOTimes[index].text = $"{greenColor}{roundData.playerKOnumber}{endColor} / {redColor}{roundData.enemyKOnumber}{endColor}";
 
-                // These hold totals across rounds, not averages. Both sides sum the same rounds,
-                // so the comparison stays even.
+                // Both sides sum the same rounds, so the comparison stays even.
                 totalPlayerHealth += roundData.playerHealth;
                 totalPlayerHits += roundData.playerSuccessHits;
                 totalEnemyHealth += roundData.enemyHealth;

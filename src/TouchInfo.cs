@@ -11,10 +11,10 @@ public class TouchInfo
 	public float TouchAngle { get { return Mathf.Atan2 (endPixelPosition.y - startPixelPosition.y, endPixelPosition.x - startPixelPosition.x); } }
 
 	/// <summary>
-	/// 57.29578 is 180/π, giving -180..180 degrees: start (0,0) to end (10,10) is 45° over about
+	/// From -180 to 180 degrees: start (0,0) to end (10,10) is 45° over about
 	/// 14.14 pixels.
 	/// </summary>
-	public float TouchAngleDegrees { get { return 57.29578f * Mathf.Atan2 (endPixelPosition.y - startPixelPosition.y, endPixelPosition.x - startPixelPosition.x); } }
+	public float TouchAngleDegrees { get { return Mathf.Rad2Deg * Mathf.Atan2 (endPixelPosition.y - startPixelPosition.y, endPixelPosition.x - startPixelPosition.x); } }
 
 	public float TouchPixelDistance { get { return Vector2.Distance (startPixelPosition, endPixelPosition); } }
 }
