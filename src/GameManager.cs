@@ -170,11 +170,11 @@ public sealed class GameManager : Singleton<GameManager>
     {
         if (Instance.managerMap.ContainsKey(typeof(T)))
             return (T)Instance.managerMap[typeof(T)];
-        var manager = (MonoBehaviour)Instance.GetComponentInChildren<T>();
+        var manager = Instance.GetComponentInChildren<T>();
         if (manager == null)
             return null;
         Instance.managerMap.Add(typeof(T), manager);
-        return (T)manager;
+        return manager;
     }
     public void TakeScreenshot()
     {
